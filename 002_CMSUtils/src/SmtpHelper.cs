@@ -2,6 +2,13 @@ using System.Text.RegularExpressions;
 
 namespace CMS.Utils
 {
+    // direction of a message as recorded in the mail filter's event log
+    public enum eDirections
+    {
+        eInbound = 0,
+        eOutbound = 1,
+    }
+
     public class SmtpHelper
     {
         public const string PATTERN_IPV4 =

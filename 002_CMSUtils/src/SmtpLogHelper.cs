@@ -3,6 +3,10 @@ using System.IO;
 
 namespace CMS.Utils
 {
+    // called once per log line with the values of the target fields, in the
+    // order given to InitLogProcessor; returning false stops the log scan
+    public delegate bool AnalyzeLogDelegate(string[] sTargetInfoArr);
+
     public class SmtpLogHelper
     {
         //
