@@ -1,14 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Specialized;
-using TALDAREN.AsyncUtils;
-using TALDAREN.Utils;
+using CMS.AsyncUtils;
+using CMS.Utils;
 using DNSBLTracker;
 
 /// <summary>
 /// Initial async worker to run the Legacy BC tests.
 /// </summary>
-public sealed class BCWorker : AsyncOperation
+public sealed class BCWorker : CMS.AsyncUtils.AsyncOperation
 {
 	// async callbacks
 	public delegate void DoneDelegate(string sSummary);

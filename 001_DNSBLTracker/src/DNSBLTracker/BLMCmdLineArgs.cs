@@ -1,5 +1,5 @@
 using System;
-using TALDAREN.Utils;
+using CMS.Utils;
 
 namespace DNSBLTracker
 {

@@ -6,7 +6,7 @@ namespace DNSBLTracker
 	using System.ComponentModel;
 	using System.Globalization;
 	using System.Windows.Forms;
-	using TALDAREN.Data;
+	using CMS.Utils;
 
 	/// <summary>
 	/// Summary description for LoadIPsFromSqlDlg.
@@ -15,7 +15,7 @@ namespace DNSBLTracker
 	{
 		public frmMain m_MainForm = null;
 
-		public TALDAREN.Utils.DTHelper   m_DTHelper = null;
+		public CMS.Utils.DTHelper   m_DTHelper = null;
 		public CriteriaData         m_Data     = null;
 
 		private System.Windows.Forms.Button    btnConnection;
@@ -61,7 +61,7 @@ namespace DNSBLTracker
 		}
 		public void InitializeMembers()
 		{
-			m_DTHelper = new TALDAREN.Utils.DTHelper();
+			m_DTHelper = new CMS.Utils.DTHelper();
 
 			m_Data     = new CriteriaData();
 			// The dialog edits its own CriteriaData, filled from the main form's criteria;

@@ -3,6 +3,43 @@ using System.Collections.Generic;
 
 namespace DNSBLTracker
 {
+    /// <summary>
+    /// One of the user's mail servers: its name, its IP address (the one looked up in the
+    /// DNSBLs), a description, whether it is queried, and whether the last pass found it listed.
+    /// </summary>
+    public class MailServerInfo
+    {
+        public string m_sServerName;
+        public string m_sIP;
+        public string m_sDesc;
+        public bool m_bChecked;
+        public bool m_bBlacklisted;
+
+        public MailServerInfo()
+        {
+            m_sServerName = "";
+            m_sIP = "";
+            m_sDesc = "";
+            m_bChecked = true;
+            m_bBlacklisted = false;
+        }
+
+        public MailServerInfo( MailServerInfo SrcInfo )
+            : this( SrcInfo.m_sServerName, SrcInfo.m_sIP, SrcInfo.m_sDesc, SrcInfo.m_bChecked )
+        {
+            m_bBlacklisted = SrcInfo.m_bBlacklisted;
+        }
+
+        public MailServerInfo( string sServerName, string sIP, string sDesc, bool bChecked )
+        {
+            m_sServerName = sServerName;
+            m_sIP = sIP;
+            m_sDesc = sDesc;
+            m_bChecked = bChecked;
+            m_bBlacklisted = false;
+        }
+    }
+
     // The CollectionBase class is an abstract class that you can use
     // to create strongly typed collections
     public class MailServerCollection : System.Collections.CollectionBase

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
-using CMSLib;
+using CMS.Utils;
 
 using System.Collections.Specialized;
 
