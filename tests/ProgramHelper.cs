@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DNSBLTracker;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BLMonitor.Tests
+{
+    /// <summary>
+    /// Starts the program's main form as Main does, on a GUI thread of its own, in a fresh data
+    /// folder; closes every modal box that opens (recording its caption) so no test waits on one.
+    /// </summary>
+    public static class ProgramHelper
+    {
+        public static List<string> ClosedBoxes = new List<string>();
+
+        public static string NewDataDir()
+        {
+            string sDir = Path.Combine(Path.GetTempPath(), "blm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sDir);
+            return sDir;
+        }
+
+        // a BLMonitor.XML naming the DNSBL servers, each "1name" (checked) or "0name"
+        public static void WriteConfig(string sDir, params string[] sServerArr)
+        {
+            string sServers = string.Concat(sServerArr.Select(s =>
+                string.Format("<server name=\"{0}\" checked=\"{1}\" />", s.Substring(1), s[0])));
+            File.WriteAllText(Path.Combine(sDir, "BLMonitor.XML"),
+                "<Praetor xmlns=\"http://tempuri.org/BLMonitor.xsd\"><DNSBL>" + sServers + "</DNSBL></Praetor>");
+        }
+
+        // runs Body on a new STA thread with the modal-box closer running
+        public static void RunGui(Action Body)
+        {
+            Exception Error = null;
+            Thread Gui = new Thread(() =>
+            {
+                var Closer = new System.Windows.Forms.Timer { Interval = 200 };
+                Closer.Tick += delegate
+                {
+                    foreach (Form Box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        ClosedBoxes.Add(Box.Text);
+                        Box.Close();
+                    }
+                };
+                Closer.Start();
+                try { Body(); }
+                catch (Exception E) { Error = E; }
+                finally { Closer.Stop(); }
+            });
+            Gui.SetApartmentState(ApartmentState.STA);
+            Gui.Start();
+            Gui.Join();
+            if (Error != null)
+                throw new Exception("on the GUI thread: " + Error.Message, Error);
+        }
+
+        // frmMain as Main makes it: command line parsed, started in the data folder, shown
+        public static frmMain StartMainForm(string sDir, params string[] sArgArr)
+        {
+            Directory.SetCurrentDirectory(sDir);
+            frmMain.g_CmdLineArgs = new BLMCmdLineArgs(sArgArr);
+            frmMain.g_CmdLineArgs.Parse();
+            frmMain.g_sDirFromCmdLine = "";
+            frmMain Main = new frmMain();
+            Main.Show();
+            Pump(300);
+            return Main;
+        }
+
+        // handles the form's messages until Done is true (or the time runs out)
+        public static bool WaitFor(Func<bool> Done, int iTimeoutMs = 20000)
+        {
+            DateTime dtEnd = DateTime.Now.AddMilliseconds(iTimeoutMs);
+            while (!Done())
+            {
+                if (DateTime.Now > dtEnd) return false;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        public static void Pump(int iMs)
+        {
+            WaitFor(() => false, iMs);
+        }
+
+        public static T Get<T>(object Obj, string sName)
+        {
+            FieldInfo Fi = Obj.GetType().GetField(sName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return (T)Fi.GetValue(Obj);
+        }
+
+        public static object Call(object Obj, string sName, params object[] Args)
+        {
+            MethodInfo Mi = Obj.GetType().GetMethod(sName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return Mi.Invoke(Obj, Args);
+        }
+
+        public static string StatusText(frmMain Main)
+        {
+            return Get<StatusBar>(Main, "stsBar").Panels[0].Text;
+        }
+    }
+}
