@@ -18,6 +18,8 @@ namespace BLMonitor.Tests
     public static class ProgramHelper
     {
         public static List<string> ClosedBoxes = new List<string>();
+        // when set, takes each modal box in place of the closer (and must close it)
+        public static Action<Form> OnModal;
 
         public static string NewDataDir()
         {
@@ -47,13 +49,13 @@ namespace BLMonitor.Tests
                     foreach (Form Box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         ClosedBoxes.Add(Box.Text);
-                        Box.Close();
+                        if (OnModal != null) OnModal(Box); else Box.Close();
                     }
                 };
                 Closer.Start();
                 try { Body(); }
                 catch (Exception E) { Error = E; }
-                finally { Closer.Stop(); }
+                finally { Closer.Stop(); OnModal = null; }
             });
             Gui.SetApartmentState(ApartmentState.STA);
             Gui.Start();

@@ -317,11 +317,10 @@ namespace DNSBLTracker
 
 				// Parse the mail servers to task
 				pArray = xh.GetNodeElementAttribInfoDump("//BLM:MyMailServers", "MailServer", "checked,name,ip,desc", "1,-,-,-", ",");
-				// Lines that do not split into exactly four fields, such as a description holding
-				// a comma, are dropped.
+				// A description may hold commas, so the line splits into at most four fields.
 				foreach (string sLine in pArray)
 				{
-					string[]	DataArr = sLine.Split(",".ToCharArray());
+					string[]	DataArr = sLine.Split(",".ToCharArray(), 4);
 					if (DataArr.GetLength(0) == 4)
 					{
 						m_MailSvrColl.Add(DataArr[1], DataArr[2], DataArr[3], DataArr[0]=="1");

@@ -80,6 +80,7 @@ namespace DNSBLTracker
             if ( !m_bSavedStart )
             {
                 m_dtSavedStart  = m_dtStart;
+                m_bSavedStart   = true;
             }
 
             m_dtEnd         = DateTime.Now;

@@ -1827,6 +1827,10 @@ namespace DNSBLTracker {
             m_DTHelper.SetDates_LastNDays(ref dtStart, ref dtEnd, 30);
             break;
 
+          case "TODAY":
+            m_DTHelper.SetDates_Today( ref dtStart, ref dtEnd );
+            break;
+
           // Custom, empty or unknown: use the stored dates
           case "CUSTOM":
           default:
@@ -1865,6 +1869,9 @@ namespace DNSBLTracker {
             break;
           case "LAST30DAYS":
             rbLast30Days.Checked = true; 
+            break;
+          case "TODAY":
+            rbToday.Checked = true; 
             break;
           case "CUSTOM":
           default:

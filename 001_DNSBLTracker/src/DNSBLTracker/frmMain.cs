@@ -1760,8 +1760,12 @@ namespace DNSBLTracker
 			{
 				if (m_ServerInfoCollection.Find(sServer) < 0)
 				{
-					//add to sColl
+					//add to sColl, with a blank entry for each IP already loaded
 					newServer = new ServerInfo(sServer, bChecked);
+					foreach (string sIP in m_ServerInfoCollection.m_IPAddrColl)
+					{
+						newServer.m_IPInfoColl.Add(new IPInfo());
+					}
 					m_ServerInfoCollection.Add(newServer);
 
 					itemNew = lvwServers.Items.Add(sServer);
@@ -3434,7 +3438,8 @@ namespace DNSBLTracker
 			AnalyzeQueries Prognosis = new AnalyzeQueries(m_ServerInfoCollection);
 			Prognosis.Analyze();
 			
-			if (Prognosis.HasIssues)
+			// Only when the GUI runs: an export or mail run has no user to close the box.
+			if (Prognosis.HasIssues && (!g_CmdLineArgs.m_bExporting) && (!g_CmdLineArgs.m_bMailing))
 			{
 				ConclusionDlg Rem = new ConclusionDlg();
 				Rem.SetAQ(Prognosis);
@@ -4528,6 +4533,7 @@ namespace DNSBLTracker
 		{
 			m_FSet.DetermineMode();
 			SetFeatures();
+			InitializeConnection();
 
 			//This forces the user to re-query since his/her version is about to change now that registeration has taken place
 			if (Dlg.m_bBecameRegistered)
