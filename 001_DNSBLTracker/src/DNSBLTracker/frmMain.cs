@@ -2728,9 +2728,17 @@ namespace DNSBLTracker
 			if (bNoUI)
 			{
 				// Export and mail runs execute the requested report and then close, with no user
-				// interaction.
-				ExecuteCmdLineArgs();
-				Close();
+				// interaction; a failure goes to the error log. The close is posted, as a form
+				// can't close while it is being created.
+				try
+				{
+					ExecuteCmdLineArgs();
+				}
+				catch(Exception ex)
+				{
+					GiveErrorMsg(ex.Message);
+				}
+				BeginInvoke(new MethodInvoker(Close));
 			}
 			else
 			{
