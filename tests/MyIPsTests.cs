@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using DNSBLTracker;
@@ -66,6 +68,178 @@ namespace BLMonitor.Tests
                 Assert.EndsWith("Blacklisted:2 (66.7%)", StatusText(Main));
                 Main.Dispose();
             });
+        }
+    
+        static frmMain StartWithQueriedIPs(string sDir, params string[] sServerArr)
+        {
+            WriteConfig(sDir, sServerArr);
+            string sIPFile = Path.Combine(sDir, "ips.txt");
+            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.2", "192.0.2.3" });
+            frmMain Main = StartMainForm(sDir);
+            Main.ReadIPFile(sIPFile);
+            Main.StartMIP();
+            Assert.True(WaitFor(() => Main.m_QryStats.m_bCompleted));
+            return Main;
+        }
+
+        [Fact]
+        public void SmtpLog_LoadsTheClientIPsOfTheLog()
+        {
+            string sDir = NewDataDir();
+            string sLog = Path.Combine(sDir, "ex261201.log");
+            File.WriteAllLines(sLog, new[] {
+                "#Software: Microsoft Internet Information Services 6.0",
+                "#Fields: date time c-ip cs-username cs-method",
+                "2026-12-01 10:00:00 192.0.2.7 - HELO",
+                "2026-12-01 10:00:01 - - QUIT",
+                "2026-12-01 10:00:02 192.0.2.8 - HELO",
+                "2026-12-01 10:00:03 192.0.2.7 - MAIL" });
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+
+                Assert.Equal(3, Main.ReadSmtpLogFile(sLog));
+
+                Assert.Equal(new[] { "192.0.2.7", "192.0.2.8", "192.0.2.7" },
+                    Main.m_ServerInfoCollection.m_IPAddrColl.Cast<string>().ToArray());
+                Assert.Equal("ex261201.log loaded (3 IPs obtained, 1 duplicate found)", StatusText(Main));
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
+        public void DNSBLList_AddRenameDeleteAndCheck_IsSavedOnExitAndReadBack()
+        {
+            string sDir = NewDataDir();
+            WriteConfig(sDir, "1bl-a.test", "1bl-b.test");
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                ListView lvwServers = Get<ListView>(Main, "lvwServers");
+
+                Call(Main, "menuDNSBLAdd_Click", null, EventArgs.Empty);
+                Assert.Equal("NEW-SERVER", lvwServers.Items[2].Text);
+                Call(Main, "lvwServers_AfterLabelEdit", null, new LabelEditEventArgs(2, "nolist.test"));
+                lvwServers.Items[2].Text = "nolist.test";  // as the list view does after the edit
+                lvwServers.Items[0].Selected = true;
+                Call(Main, "menuDNSBLDelete_Click", null, EventArgs.Empty);
+                Call(Main, "menuDNSBLUncheckAll_Click", null, EventArgs.Empty);
+                Assert.Equal(0, Main.m_ServerInfoCollection.CheckedCount);
+                Call(Main, "menuDNSBLCheckAll_Click", null, EventArgs.Empty);
+                lvwServers.Items[0].Checked = false;
+                Main.Close();
+
+                frmMain Again = StartMainForm(sDir);
+                ServerInfoCollection Servers = Again.m_ServerInfoCollection;
+                Assert.Equal(2, Servers.Count);
+                Assert.Equal("bl-b.test", Servers[0].m_sServer);
+                Assert.False(Servers[0].m_bChecked);
+                Assert.Equal("nolist.test", Servers[1].m_sServer);
+                Assert.True(Servers[1].m_bChecked);
+                Assert.Equal("nolist.test", Get<ListView>(Again, "lvwIPs").Columns[3].Text);
+                Again.Dispose();
+            });
+        }
+
+        [Fact]
+        public void Alerts_NameTheZoneThatNeverAnswersAndTheOneThatListsNothing()
+        {
+            string sDir = NewDataDir();
+            WriteConfig(sDir, "1slow.test", "1nolist.test", "1bl-a.test");
+            string sIPFile = Path.Combine(sDir, "ips.txt");
+            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.3" });
+            string sAlerts = null;
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Main.ReadIPFile(sIPFile);
+                OnModal = Box =>
+                {
+                    if (Box is ConclusionDlg) sAlerts = Get<RichTextBox>(Box, "rtxtConclusion").Text;
+                    Box.Close();
+                };
+                // the worker's reports for each IP: slow.test timed out, nolist.test did not list it
+                Main.Query_UpdIPItem(0, "bl-a.test: 127.0.0.2", "$8000,-3,+2");
+                Call(Main, "Query_UpdServerItems", "$8000,-3,+2");
+                Main.Query_UpdIPItem(1, "", "$8000,-3,-2");
+                Call(Main, "Query_UpdServerItems", "$8000,-3,-2");
+                Call(Main, "Query_Done", "Done.");
+                Pump(500);
+
+                Assert.Contains("completely unresponsive:\r\n\r\n    slow.test", sAlerts);
+                Assert.Contains("had no blacklisted IPs:\r\n\r\n    slow.test\r\n    nolist.test", sAlerts);
+                Assert.DoesNotContain("bl-a.test", sAlerts);
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
+        public void BestCombinations_AndTheirReports_AfterAQuery()
+        {
+            string sDir = NewDataDir();
+            RunGui(() =>
+            {
+                frmMain Main = StartWithQueriedIPs(sDir, "1bl-a.test", "1bl-b.test", "1nolist.test");
+                // what Query_Done starts in the PRO edition
+                Call(Main, "StartBC");
+                Assert.True(WaitFor(() => Get<object>(Main, "m_BCWorker") == null));
+
+                Assert.Equal(new[] { "0|0|2", "0,1|0,1|2", "0,1,2|0,1,2|2" }, Main.m_sBestComboColl.Cast<string>().ToArray());
+
+                ReportDlg Rpt = new ReportDlg(Main);
+                Rpt.PrepRpt_BestCombinations(ref Main.m_ServerInfoCollection, Main.m_sBestComboColl);
+                var Members = Rpt.m_dsBestCombos.Tables["tblComboMember"].Select("ComboName = '2'");
+                Assert.Equal(new object[] { "bl-a.test", 2, 2, 1 },
+                    new[] { Members[0]["ServerName"], Members[0]["BLContributions"], Convert.ToInt32(Members[0]["BLSoleTotal"]), Members[0]["BLUnique"] });
+                Assert.Equal(0, Members[1]["BLContributions"]);
+                Assert.Equal(66.666f, (float)Rpt.m_dsBestCombos.Tables["tblServerCombo"].Rows[0]["BLCoveragePct"], 2);
+
+                Rpt.PrepRpt_OverlapMatrix(ref Main.m_ServerInfoCollection);
+                var Overlap = Rpt.m_dsOverlapMatrix.Tables["tblServerOverlap"];
+                Assert.Equal(9, Overlap.Rows.Count);
+                Assert.Equal(1, Overlap.Select("Server1 = 'BL 1' AND Server2 = 'BL 2'")[0]["Overlap"]);
+                Assert.Equal(-1, Overlap.Select("Server1 = 'BL 3' AND Server2 = 'BL 3'")[0]["Overlap"]);
+                string sShown = Get<Control>(Rpt, "RptVwr").Controls[0].Text;
+                Assert.Contains("@TotalDNSBLs: 3", sShown);
+                Assert.Contains("BL 2 | bl-b.test", sShown);
+                Rpt.Dispose();
+
+                // the free edition's toolbar button shows the sample instead
+                bool bPicture = false;
+                OnModal = Box => { bPicture = Box is SampleReportDlg && Get<PictureBox>(Box, "pictSampleRpt").Image != null; Box.Close(); };
+                Call(Main, "PreviewRpt_BestCombo");
+                Assert.True(bPicture);
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ExportCSV_WritesTheHeaderOnceAndAppendsTheRowsOfTheLastQuery()
+        {
+            string sDir = NewDataDir();
+            string sDNSBLCsv = Path.Combine(sDir, "dnsbl.csv");
+            string sIPCsv = Path.Combine(sDir, "ip.csv");
+            RunGui(() =>
+            {
+                frmMain Main = StartWithQueriedIPs(sDir, "1bl-a.test", "0bl-b.test", "1nolist.test");
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.True((bool)Call(Main, "ExportCSV_DNSBLStats", sDNSBLCsv));
+                    Assert.True((bool)Call(Main, "ExportCSV_IPStats", sIPCsv));
+                }
+                Main.Dispose();
+            });
+
+            string[] sDNSBLArr = File.ReadAllLines(sDNSBLCsv);
+            Assert.Equal(5, sDNSBLArr.Length);
+            Assert.StartsWith("DateTime, DNSBL Server, Rank,", sDNSBLArr[0]);
+            Assert.EndsWith(", bl-a.test, 1, 2, 1, 66, " + sDNSBLArr[1].Split(',')[6].Trim() + ", 0, 100", sDNSBLArr[1]);
+            Assert.Contains(", nolist.test, 2, 0, 3, 0, ", sDNSBLArr[2]);
+            string[] sIPArr = File.ReadAllLines(sIPCsv);
+            Assert.Equal(7, sIPArr.Length);
+            Assert.Equal("IP, bl-a_test, nolist_test, Last Info Returned - NB: positive=blacklisted; negative=unlisted", sIPArr[0]);
+            Assert.Matches(@"^192\.0\.2\.1, \+\d+, -\d+, bl-a\.test: 127\.0\.0\.2$", sIPArr[1]);
+            Assert.Matches(@"^192\.0\.2\.3, -\d+, -\d+, $", sIPArr[3]);
         }
     }
 }
