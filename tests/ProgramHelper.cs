@@ -46,9 +46,12 @@ namespace BLMonitor.Tests
                 var Closer = new System.Windows.Forms.Timer { Interval = 200 };
                 Closer.Tick += delegate
                 {
-                    foreach (Form Box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    // the topmost modal box only: a box may open another
+                    Form Box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (Box != null)
                     {
-                        ClosedBoxes.Add(Box.Text);
+                        FieldInfo Msg = Box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                        ClosedBoxes.Add(Msg != null ? Box.Text + ": " + Msg.GetValue(Box) : Box.Text);
                         if (OnModal != null) OnModal(Box); else Box.Close();
                     }
                 };

@@ -99,7 +99,7 @@ namespace BLMonitor.Tests
             BLMSettings Read = new BLMSettings();
             Read.ReadConfig(sPath);
 
-            Assert.Equal(1, Read.m_MailSvrColl.Count);
+            Assert.Single(Read.m_MailSvrColl);
             Assert.Equal("Main, backup", Read.m_MailSvrColl[0].m_sDesc);
             Assert.Equal("192.0.2.25", Read.m_MailSvrColl[0].m_sIP);
         }

@@ -5,9 +5,9 @@ using System.Net.Mail;
 
 namespace CMS.Utils
 {
-    // Mails reports through SMTP; the server, port, sender (and delivery
-    // method) come from the system.net/mailSettings/smtp section of the
-    // program's .config
+    // Mails reports through SMTP; the server, port, sender and delivery
+    // method (a pickup folder may stand for the server) come from the
+    // system.net/mailSettings/smtp section of the program's .config
     public class MailHelper
     {
         public string m_sError;
@@ -53,7 +53,9 @@ namespace CMS.Utils
                             Msg.Attachments.Add(new Attachment(sPath));
                         }
                     }
-                    SmtpClient Client = new SmtpClient();
+                    SmtpClient Client = new SmtpClient(Smtp.Network.Host, Smtp.Network.Port);
+                    Client.DeliveryMethod = Smtp.DeliveryMethod;
+                    Client.PickupDirectoryLocation = Smtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
                     Client.Send(Msg);
                 }
             }
