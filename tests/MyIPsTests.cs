@@ -12,6 +12,27 @@ namespace BLMonitor.Tests
     public class MyIPsTests
     {
         [Fact]
+        public void Start_ListsTheDefaultDNSBLs_AndWarnsWhenTheVendorSiteCantBeReached()
+        {
+            string sDir = NewDataDir();
+            ClosedBoxes.Clear();
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+
+                ListView lvwServers = Get<ListView>(Main, "lvwServers");
+                Assert.Equal(7, lvwServers.Items.Count);
+                Assert.Equal("sbl-xbl.spamhaus.org", lvwServers.Items[0].Text);
+                Assert.Equal(7, Main.m_ServerInfoCollection.CheckedCount);
+                Assert.Equal(10, Get<ListView>(Main, "lvwIPs").Columns.Count);
+                Assert.Equal(frmMain.BLM_TITLE, Main.Text);
+                Assert.Equal("There may be a problem with your Internet connection", StatusText(Main));
+                Assert.Contains(ClosedBoxes, s => s.Contains("possible problem with your Internet connection"));
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
         public void OpenIPFile_FillsTheListAndTellsWhatWasLoaded()
         {
             string sDir = NewDataDir();
