@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using DNSBLTracker;
 using Xunit;
 using static BLMonitor.Tests.ProgramHelper;
@@ -12,14 +11,6 @@ namespace BLMonitor.Tests
     /// </summary>
     public class CommandLineTests
     {
-        static void RunMain(string sCurrentDir, params string[] sArgArr)
-        {
-            Directory.SetCurrentDirectory(sCurrentDir);
-            frmMain.g_sDirFromCmdLine = "";
-            RunGui(() => typeof(frmMain).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
-                .Invoke(null, new object[] { sArgArr }));
-        }
-
         [Fact]
         public void ExportRun_QueriesWritesTheReportAndClosesWithNoBoxWaiting()
         {

@@ -58,16 +58,9 @@ namespace BLMonitor.Tests
         public void Query_FillsEachIPsCellsAndTheServerCountsAndRanks()
         {
             string sDir = NewDataDir();
-            WriteConfig(sDir, "1bl-a.test", "1bl-b.test", "1nolist.test");
-            string sIPFile = Path.Combine(sDir, "ips.txt");
-            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.2", "192.0.2.3" });
             RunGui(() =>
             {
-                frmMain Main = StartMainForm(sDir);
-                Main.ReadIPFile(sIPFile);
-
-                Main.StartMIP();
-                Assert.True(WaitFor(() => Main.m_QryStats.m_bCompleted));
+                frmMain Main = StartWithQueriedIPs(sDir, "1bl-a.test", "1bl-b.test", "1nolist.test");
 
                 ListView lvwIPs = Get<ListView>(Main, "lvwIPs");
                 // columns: #, IP, bl-a.test, bl-b.test, nolist.test, last info
@@ -91,18 +84,6 @@ namespace BLMonitor.Tests
             });
         }
     
-        static frmMain StartWithQueriedIPs(string sDir, params string[] sServerArr)
-        {
-            WriteConfig(sDir, sServerArr);
-            string sIPFile = Path.Combine(sDir, "ips.txt");
-            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.2", "192.0.2.3" });
-            frmMain Main = StartMainForm(sDir);
-            Main.ReadIPFile(sIPFile);
-            Main.StartMIP();
-            Assert.True(WaitFor(() => Main.m_QryStats.m_bCompleted));
-            return Main;
-        }
-
         [Fact]
         public void SmtpLog_LoadsTheClientIPsOfTheLog()
         {

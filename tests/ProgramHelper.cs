@@ -80,6 +80,28 @@ namespace BLMonitor.Tests
             return Main;
         }
 
+        // started with these DNSBL servers, 192.0.2.1 to .3 loaded and queried
+        public static frmMain StartWithQueriedIPs(string sDir, params string[] sServerArr)
+        {
+            WriteConfig(sDir, sServerArr);
+            string sIPFile = Path.Combine(sDir, "ips.txt");
+            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.2", "192.0.2.3" });
+            frmMain Main = StartMainForm(sDir);
+            Main.ReadIPFile(sIPFile);
+            Main.StartMIP();
+            Xunit.Assert.True(WaitFor(() => Main.m_QryStats.m_bCompleted));
+            return Main;
+        }
+
+        // runs the program's Main with these directives, started in sCurrentDir
+        public static void RunMain(string sCurrentDir, params string[] sArgArr)
+        {
+            Directory.SetCurrentDirectory(sCurrentDir);
+            frmMain.g_sDirFromCmdLine = "";
+            RunGui(() => typeof(frmMain).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { sArgArr }));
+        }
+
         // handles the form's messages until Done is true (or the time runs out)
         public static bool WaitFor(Func<bool> Done, int iTimeoutMs = 20000)
         {

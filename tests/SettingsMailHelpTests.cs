@@ -109,16 +109,10 @@ namespace BLMonitor.Tests
         public void MyIPsReports_AreMailedWithTheReportAndCSVFiles()
         {
             string sDir = NewDataDir();
-            WriteConfig(sDir, "1bl-a.test", "1nolist.test");
-            string sIPFile = Path.Combine(sDir, "ips.txt");
-            File.WriteAllLines(sIPFile, new[] { "192.0.2.1", "192.0.2.3" });
             TakeMails();
             RunGui(() =>
             {
-                frmMain Main = StartMainForm(sDir);
-                Main.ReadIPFile(sIPFile);
-                Main.StartMIP();
-                Assert.True(WaitFor(() => Main.m_QryStats.m_bCompleted));
+                frmMain Main = StartWithQueriedIPs(sDir, "1bl-a.test", "1nolist.test");
                 Main.m_Settings.m_sEmailAddress = "me@example.test";
                 Main.m_Settings.m_bAutoEmailMIPReportsToCMS = false;
 
@@ -146,11 +140,8 @@ namespace BLMonitor.Tests
             string sIPFile = Path.Combine(sDir, "ips.txt");
             File.WriteAllLines(sIPFile, new[] { "192.0.2.1" });
             TakeMails();
-            Directory.SetCurrentDirectory(sDir);
-            frmMain.g_sDirFromCmdLine = "";
 
-            RunGui(() => typeof(frmMain).GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(null, new object[] { new[] { "/IPSRC:" + sIPFile, "/MAILTO:me@example.test" } }));
+            RunMain(sDir, "/IPSRC:" + sIPFile, "/MAILTO:me@example.test");
 
             string sMail = TakeMails().Single();
             Assert.Contains("To: me@example.test", sMail);
