@@ -85,6 +85,29 @@ namespace BLMonitor.Tests
         }
     
         [Fact]
+        public void Query_StopsWhenAsked()
+        {
+            string sDir = NewDataDir();
+            WriteConfig(sDir, "1bl-a.test", "1nolist.test");
+            string sIPFile = Path.Combine(sDir, "ips.txt");
+            File.WriteAllLines(sIPFile, Enumerable.Range(1, 250).Select(i => "198.51.100." + i));
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Main.ReadIPFile(sIPFile);
+
+                Main.StartMIP();
+                Call(Main, "menuQueryStop_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => Get<object>(Main, "m_DNSBLWorker") == null));
+
+                Assert.Equal("Cancelled", StatusText(Main));
+                Assert.False(Main.m_QryStats.m_bCompleted);
+                Assert.True(Main.m_ServerInfoCollection[1].m_lNotFoundCount < 250);
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
         public void SmtpLog_LoadsTheClientIPsOfTheLog()
         {
             string sDir = NewDataDir();
