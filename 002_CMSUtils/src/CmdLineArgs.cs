@@ -37,7 +37,7 @@ namespace CMS.Utils
     // regard to case
     public class CmdLineArgs
     {
-        public string[] m_ArgArr;
+        private string[] m_ArgArr;
         public CmdLine m_CmdLn;
 
         public CmdLineArgs(string[] sArgArr)

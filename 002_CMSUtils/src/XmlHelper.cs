@@ -8,14 +8,12 @@ namespace CMS.Utils
     public class XmlHelper
     {
         public XmlDocument m_Doc;
-        public XmlNamespaceManager m_NS;
-        public string m_sError;
+        private XmlNamespaceManager m_NS;
 
         public XmlHelper()
         {
             m_Doc = new XmlDocument();
             m_NS = new XmlNamespaceManager(m_Doc.NameTable);
-            m_sError = "";
         }
 
         public bool
@@ -26,9 +24,8 @@ namespace CMS.Utils
             {
                 m_Doc.Load(sPath);
             }
-            catch (Exception E)
+            catch (Exception)
             {
-                m_sError = E.Message;
                 bSuccess = false;
             }
             return bSuccess;
