@@ -258,7 +258,7 @@ namespace BLMonitor.Tests
             string[] sDNSBLArr = File.ReadAllLines(sDNSBLCsv);
             Assert.Equal(5, sDNSBLArr.Length);
             Assert.StartsWith("DateTime, DNSBL Server, Rank,", sDNSBLArr[0]);
-            Assert.EndsWith(", bl-a.test, 1, 2, 1, 66, " + sDNSBLArr[1].Split(',')[6].Trim() + ", 0, 100", sDNSBLArr[1]);
+            Assert.Matches(@", bl-a\.test, 1, 2, 1, 66, \d+, 0, 100$", sDNSBLArr[1]);
             Assert.Contains(", nolist.test, 2, 0, 3, 0, ", sDNSBLArr[2]);
             string[] sIPArr = File.ReadAllLines(sIPCsv);
             Assert.Equal(7, sIPArr.Length);
