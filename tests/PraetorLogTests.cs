@@ -61,5 +61,41 @@ namespace BLMonitor.Tests
                 Server.Kill();
             }
         }
+
+        [Fact]
+        public void ConnectionPage_LetsFocusStayInUsername_AndSavesTheNameTypedOnOK()
+        {
+            string sDir = NewDataDir();
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                TextBox Focused = null;
+                OnModal = Box =>
+                {
+                    if (Box is SettingsDlg)
+                    {
+                        Get<RadioButton>(Box, "rbSQLServerAuth").Checked = true;
+                        Get<TextBox>(Box, "txtServerName").Text = "127.0.0.1,14330";
+                        TextBox txtUsername = Get<TextBox>(Box, "txtUsername");
+                        txtUsername.Focus();
+                        Focused = Box.ActiveControl as TextBox;
+                        txtUsername.Text = "blm";
+                        Get<Button>(Box, "btnOK").PerformClick();
+                    }
+                    else Box.Close();
+                };
+                // File > Load IP list from Praetor > Connection...
+                LoadIPsFromSqlDlg LoadDlg = new LoadIPsFromSqlDlg(Main);
+                Call(LoadDlg, "btnConnection_Click", null, EventArgs.Empty);
+
+                Assert.Equal("txtUsername", Focused.Name);
+                BLMSettings Read = new BLMSettings();
+                Read.ReadConfig(Path.Combine(sDir, "BLMonitor.XML"));
+                Assert.Equal(ConnectionSettings.AUTHTYP_SQLSERVER, Read.m_ConnSettings.m_iAuthType);
+                Assert.Equal("blm", Read.m_ConnSettings.m_sUsername);
+                LoadDlg.Dispose();
+                Main.Dispose();
+            });
+        }
     }
 }

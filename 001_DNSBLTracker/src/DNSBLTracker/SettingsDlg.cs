@@ -1612,7 +1612,10 @@ namespace DNSBLTracker {
       m_bChanged = true;
     }
     private void pgSQLConnection_Enter(object sender, System.EventArgs e) {
-      this.ActiveControl = txtServerName;
+      // Only when focus comes from outside the page: Mono raises Enter again on every focus move
+      // between the page's own controls.
+      if (!pgSQLConnection.ContainsFocus)
+        this.ActiveControl = txtServerName;
     }
     private void pgSQLConnection_Validating(object sender, CancelEventArgs e) {
       bool bOK = true;
