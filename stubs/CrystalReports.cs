@@ -15,12 +15,12 @@ using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.Shared
 {
-    public enum PaperOrientation { DefaultPaperOrientation, Portrait, Landscape }
-    public enum PaperSize { DefaultPaperSize, PaperLetter, PaperA4 }
-    public enum PaperSource { Upper, Lower, Auto }
-    public enum PrinterDuplex { Default, Simplex, Horizontal, Vertical }
-    public enum ExportFormatType { NoFormat, RichText, Excel, PortableDocFormat, HTML40 }
-    public enum ExportDestinationType { NoDestination, DiskFile }
+    public enum PaperOrientation { DefaultPaperOrientation }
+    public enum PaperSize { DefaultPaperSize }
+    public enum PaperSource { Upper }
+    public enum PrinterDuplex { Default }
+    public enum ExportFormatType { RichText, Excel, PortableDocFormat, HTML40 }
+    public enum ExportDestinationType { DiskFile }
 
     public class ExportOptions
     {

@@ -17,8 +17,25 @@ namespace BLMonitor.Tests
         public void IPsFromThePraetorLog_FillTheList_AndTheConnectionTestSucceeds()
         {
             string sDir = NewDataDir();
-            string sCsv = Path.Combine(sDir, "praetor.csv");
-            File.WriteAllLines(sCsv, new[] { "192.0.2.1,12", "192.0.2.2,3" });
+            // tblEvent: .3 once, .2 twice, .1 three times (rule and source in other cases); then,
+            // three times each, events left out by the date range, the direction, the source,
+            // the event and the rule
+            string sCsv = Path.Combine(sDir, "tblEvent.csv");
+            string[] sEventArr = {
+                "2026-12-05,0,PRXPSINK,RTNTOSENDER,Relay denied,hi,192.0.2.3",
+                "2026-12-04,0,PRXPSINK,ACCEPT,Relay denied,hello,192.0.2.2",
+                "2026-12-03,0,PRXPSINK,REJECT-RELAY,Relay denied,hello,192.0.2.1",
+                "2026-12-05,0,PRXPSINK,QUARANTINE,RELAY DENIED,offer,192.0.2.1",
+                "2026-12-06,0,PRXPSINK,REDIRECT,relay denied,hi,192.0.2.2",
+                "2026-12-07,0,prxpsink,REJECT,Relay denied,hi,192.0.2.1",
+                "2026-11-30,0,PRXPSINK,ACCEPT,Relay denied,hi,192.0.2.9",
+                "2026-12-08,0,PRXPSINK,ACCEPT,Relay denied,hi,192.0.2.9",
+                "2026-12-04,1,PRXPSINK,ACCEPT,Relay denied,hi,192.0.2.8",
+                "2026-12-04,0,SMTPSVC,ACCEPT,Relay denied,hi,192.0.2.7",
+                "2026-12-04,0,PRXPSINK,DELETE,Relay denied,hi,192.0.2.6",
+                "2026-12-04,0,PRXPSINK,ACCEPT,Blocked sender,hi,192.0.2.5" };
+            File.WriteAllLines(sCsv, new[] { "fld_EventDateOnly,fld_EventDirection,fldEventSource,fldEvent,fldEventRuleDesc,fldEventSubject,fld_EventCIP" }
+                .Concat(sEventArr.Concat(sEventArr.Skip(6)).Concat(sEventArr.Skip(6))));
             TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
             Free.Start();
             int iPort = ((IPEndPoint)Free.LocalEndpoint).Port;
@@ -41,7 +58,13 @@ namespace BLMonitor.Tests
                     Conn.m_sConnectionString = SettingsDlg.GenerateConnectionString(Conn);
                     Main.InitializeConnection();
 
-                    Main.QueryIPsFromSql(new CriteriaData());
+                    // File > Load IP list from Praetor: 1 to 7 December, rule "relay", limit 2
+                    CriteriaData Criteria = new CriteriaData();
+                    Criteria.m_sStartDateTime = "12/01/2026 00:00:00";
+                    Criteria.m_sEndDateTime = "12/07/2026 23:59:59";
+                    Criteria.m_sRuleDesc = "relay";
+                    Criteria.m_iTopCount = 2;
+                    Main.QueryIPsFromSql(Criteria);
 
                     ListView lvwIPs = Get<ListView>(Main, "lvwIPs");
                     Assert.Equal(new[] { "192.0.2.1", "192.0.2.2" }, lvwIPs.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));

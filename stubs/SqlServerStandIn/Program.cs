@@ -1,17 +1,26 @@
 // Stand-in for the SQL Server that holds the Praetor log, which can't be had here. It speaks just
 // enough TDS (the SQL Server wire protocol) on a loopback port for System.Data.SqlClient: it
 // answers PRELOGIN (no encryption), accepts any SQL login (LOGINACK, ENVCHANGE for the database,
-// the packet size and the collation, DONE), and answers every SQL batch or RPC request with one
-// result set, columns fld_EventCIP (nvarchar) and CountOfCIP (int), whose rows come from a CSV
-// file of "ip,count" lines.
+// the packet size and the collation, DONE), and answers the program's query of the Praetor log
+// (frmMain.QueryIPsFromSql, sent as sp_executesql) over the table tblEvent, kept as a CSV file
+// whose header line names its columns (fld_EventDateOnly, fld_EventDirection, fldEventSource,
+// fldEvent, fldEventRuleDesc, fldEventSubject, fld_EventCIP; no value holds a comma). It reads
+// from the statement and its parameters only what that query needs: the date range, the
+// direction, the source, the fldEvent patterns, the LIKE filters on parameters, and TOP n; it
+// groups by fld_EventCIP and orders by the count, descending. LIKE takes % as its wildcard and
+// ignores case. The result set has the columns fld_EventCIP (nvarchar) and CountOfCIP (int). A
+// request that doesn't read tblEvent gets no rows.
 //
-//   mono SqlServerStandIn.exe <port> <rows.csv>
+//   mono SqlServerStandIn.exe <port> <tblEvent.csv>
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace SqlServerStandIn
@@ -25,16 +34,18 @@ namespace SqlServerStandIn
         {
             if (args.Length != 2)
             {
-                Console.Error.WriteLine("usage: SqlServerStandIn <port> <rows.csv>");
+                Console.Error.WriteLine("usage: SqlServerStandIn <port> <tblEvent.csv>");
                 return 2;
             }
             TcpListener Listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             Listener.Start();
-            Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:{0}, rows from {1}", args[0], args[1]);
+            Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:{0}, tblEvent from {1}", args[0], args[1]);
             while (true)
             {
                 TcpClient Client = Listener.AcceptTcpClient();
-                new Thread(() => Serve(Client, args[1])) { IsBackground = true }.Start();
+                // a request it can't answer ends that connection only
+                new Thread(() => { try { Serve(Client, args[1]); } catch (Exception E) { Console.Error.WriteLine(E.Message); } })
+                    { IsBackground = true }.Start();
             }
         }
 
@@ -60,10 +71,107 @@ namespace SqlServerStandIn
                     }
                     else if (Type == PKT_BATCH || Type == PKT_RPC)
                     {
-                        Send(Net, PKT_REPLY, ResultSet(File.ReadAllLines(sCsvPath), bTds72));
+                        var Params = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                        // ALL_HEADERS comes first from TDS 7.2 on
+                        int iAt = bTds72 ? BitConverter.ToInt32(Msg, 0) : 0;
+                        string sStmt = (Type == PKT_BATCH) ? Encoding.Unicode.GetString(Msg, iAt, Msg.Length - iAt)
+                                                           : ReadRpc(Msg, iAt, Params);
+                        Send(Net, PKT_REPLY, ResultSet(Query(sStmt, Params, sCsvPath), bTds72));
                     }
                 }
             }
+        }
+
+        // an RPC request (sp_executesql): its first parameter, the statement, is returned and the
+        // named parameters after the declaration go into Params
+        static string ReadRpc(byte[] Msg, int iAt, Dictionary<string, string> Params)
+        {
+            int iNameLength = BitConverter.ToUInt16(Msg, iAt);
+            iAt += 2 + (iNameLength == 0xFFFF ? 2 : iNameLength * 2) + 2;   // procedure, option flags
+            List<string> Values = new List<string>();
+            while (iAt < Msg.Length)
+            {
+                int iLength = Msg[iAt++] * 2;
+                string sName = Encoding.Unicode.GetString(Msg, iAt, iLength);
+                iAt += iLength + 1;                                          // name, status flags
+                string sValue = ReadNVarChar(Msg, ref iAt);
+                if (Values.Count >= 2) Params[sName] = sValue;
+                Values.Add(sValue);
+            }
+            return Values[0];
+        }
+
+        // an NVARCHAR parameter value (SqlClient sends strings so), null for NULL
+        static string ReadNVarChar(byte[] Msg, ref int iAt)
+        {
+            if (Msg[iAt] != 0xE7)
+                throw new NotSupportedException("parameter type 0x" + Msg[iAt].ToString("X2"));
+            int iMaxLength = BitConverter.ToUInt16(Msg, iAt + 1);
+            iAt += 8;                                                        // type, max length, collation
+            MemoryStream Value = new MemoryStream();
+            if (iMaxLength == 0xFFFF)
+            {
+                // nvarchar(max): the total length (all ones for NULL), then chunks up to a zero
+                bool bNull = BitConverter.ToInt64(Msg, iAt) == -1;
+                iAt += 8;
+                for (int iChunk; (iChunk = BitConverter.ToInt32(Msg, iAt)) != 0; iAt += 4 + iChunk)
+                    Value.Write(Msg, iAt + 4, iChunk);
+                iAt += 4;
+                if (bNull) return null;
+            }
+            else
+            {
+                int iLength = BitConverter.ToUInt16(Msg, iAt);
+                iAt += 2;
+                if (iLength == 0xFFFF) return null;
+                Value.Write(Msg, iAt, iLength);
+                iAt += iLength;
+            }
+            return Encoding.Unicode.GetString(Value.ToArray());
+        }
+
+        // the program's query over tblEvent: the CIP of each matching event and how often it came
+        static List<KeyValuePair<string, int>> Query(string sStmt, Dictionary<string, string> Params, string sCsvPath)
+        {
+            if (sStmt.IndexOf("FROM tblEvent", StringComparison.OrdinalIgnoreCase) < 0)
+                return new List<KeyValuePair<string, int>>();
+            string[] sLines = File.ReadAllLines(sCsvPath).Where(l => l.Trim() != "").ToArray();
+            List<string> Columns = sLines[0].Split(',').Select(c => c.Trim()).ToList();
+            Func<string[], string, string> Col = (Fields, sColumn) => Fields[Columns.IndexOf(sColumn)].Trim();
+
+            DateTime dtStart = ToDate(Params["@TargetStartDate"]), dtEnd = ToDate(Params["@TargetEndDate"]);
+            string sSource = Regex.Match(sStmt, @"fldEventSource\s*=\s*'([^']*)'", RegexOptions.IgnoreCase).Groups[1].Value;
+            var EventPatterns = Regex.Matches(sStmt, @"fldEvent\s+Like\s+'([^']*)'", RegexOptions.IgnoreCase)
+                .Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            // (column, parameter) of each "column Like @parameter"
+            var ParamLikes = Regex.Matches(sStmt, @"(\w+)\s+Like\s+(@\w+)", RegexOptions.IgnoreCase)
+                .Cast<Match>().Select(m => new[] { m.Groups[1].Value, m.Groups[2].Value }).ToList();
+            int iTop = int.Parse(Regex.Match(sStmt, @"TOP\s+(\d+)", RegexOptions.IgnoreCase).Groups[1].Value);
+
+            return sLines.Skip(1).Select(l => l.Split(','))
+                .Where(f => ToDate(Col(f, "fld_EventDateOnly")) >= dtStart && ToDate(Col(f, "fld_EventDateOnly")) <= dtEnd)
+                .Where(f => Col(f, "fld_EventDirection") == Params["@Direction"].Trim())
+                .Where(f => string.Equals(Col(f, "fldEventSource"), sSource, StringComparison.OrdinalIgnoreCase))
+                .Where(f => EventPatterns.Any(p => Like(Col(f, "fldEvent"), p)))
+                .Where(f => ParamLikes.All(pl => Like(Col(f, pl[0]), Params[pl[1]])))
+                .GroupBy(f => Col(f, "fld_EventCIP"))
+                .Select(g => new KeyValuePair<string, int>(g.Key, g.Count()))
+                .OrderByDescending(kv => kv.Value)
+                .Take(iTop)
+                .ToList();
+        }
+
+        // as SQL Server converts text to datetime: '' is 1900-01-01
+        static DateTime ToDate(string sDate)
+        {
+            return sDate.Trim() == "" ? new DateTime(1900, 1, 1) : DateTime.Parse(sDate, CultureInfo.InvariantCulture);
+        }
+
+        // SQL LIKE with % as the wildcard, ignoring case
+        static bool Like(string sText, string sPattern)
+        {
+            string sRegex = string.Join(".*", sPattern.Split('%').Select(Regex.Escape));
+            return Regex.IsMatch(sText, "^" + sRegex + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         }
 
         // the payload of one whole message (its packets joined), or null at the end of the stream
@@ -140,7 +248,7 @@ namespace SqlServerStandIn
             return T.ToArray();
         }
 
-        static byte[] ResultSet(string[] sLines, bool bTds72)
+        static byte[] ResultSet(List<KeyValuePair<string, int>> Rows, bool bTds72)
         {
             Tokens T = new Tokens();
             T.Add(0x81);                 // COLMETADATA
@@ -155,20 +263,16 @@ namespace SqlServerStandIn
             T.Add(4);
             T.AddRange(T.BVarChar("CountOfCIP"));
 
-            int iRows = 0;
-            foreach (string sLine in sLines)
+            foreach (KeyValuePair<string, int> Row in Rows)
             {
-                string[] sFieldArr = sLine.Split(',');
-                if (sFieldArr.Length != 2 || sLine.Trim().StartsWith("#")) continue;
-                byte[] bIP = Encoding.Unicode.GetBytes(sFieldArr[0].Trim());
+                byte[] bIP = Encoding.Unicode.GetBytes(Row.Key);
                 T.Add(0xD1);             // ROW
                 T.UShort(bIP.Length);
                 T.AddRange(bIP);
                 T.Add(4);
-                T.AddRange(BitConverter.GetBytes(int.Parse(sFieldArr[1].Trim())));
-                iRows++;
+                T.AddRange(BitConverter.GetBytes(Row.Value));
             }
-            T.Done(0x10, iRows, bTds72);  // DONE_COUNT
+            T.Done(0x10, Rows.Count, bTds72);  // DONE_COUNT
             return T.ToArray();
         }
 
