@@ -51,6 +51,38 @@ namespace BLMonitor.Tests
         }
 
         [Fact]
+        public void MyMailServersRun_QueriesTheSavedServersAndExportsTheSummary_OrLogsWhyNot()
+        {
+            string sDataDir = NewDataDir();
+            File.WriteAllLines(Path.Combine(sDataDir, "MasterDNSBL.txt"), new[] { "bl-a.test", "nolist.test" });
+            BLMSettings Settings = new BLMSettings();
+            Settings.m_DNSBLArr = new[] { "1bl-a.test" };
+            Settings.m_MailSvrColl.Add("mx1", "192.0.2.1", "Main", true);
+            Assert.True(Settings.WriteConfig(Path.Combine(sDataDir, "BLMonitor.XML")));
+            string sReport = Path.Combine(sDataDir, "mms.html");
+            ClosedBoxes.Clear();
+
+            RunMain(sDataDir, "/RPTID:2", "/EXPORTHTML:" + sReport);
+
+            Assert.Empty(ClosedBoxes);
+            Assert.False(File.Exists(Path.Combine(sDataDir, "BLMonitor.ERR")));
+            string sText = File.ReadAllText(sReport);
+            Assert.Contains("mx1 | 192.0.2.1 | Main | True", sText);
+            Assert.Contains("@TotalIPs: 2", sText);  // mx1 against both DNSBLs of the master list
+            Assert.Contains("192.0.2.1 (mx1) is blacklisted on bl-a.test", sText);
+
+            // no mail servers saved: nothing to query, and the error log says so
+            Settings.m_MailSvrColl.Clear();
+            Assert.True(Settings.WriteConfig(Path.Combine(sDataDir, "BLMonitor.XML")));
+            File.Delete(sReport);
+
+            RunMain(sDataDir, "/RPTID:2", "/EXPORTHTML:" + sReport);
+
+            Assert.False(File.Exists(sReport));
+            Assert.Contains("No mail servers were specified", File.ReadAllText(Path.Combine(sDataDir, "BLMonitor.ERR")));
+        }
+
+        [Fact]
         public void Directives_PickTheExportTypeFromTheExtensionOrTheDirective()
         {
             BLMCmdLineArgs Args = new BLMCmdLineArgs(new[] { "/export:C:\\r.XLS", "/RPTID:1", "/MAILTO:a@b.example" });

@@ -13,6 +13,22 @@ namespace BLMonitor.Tests
 {
     public class PraetorLogTests
     {
+        // the SQL Server stand-in on a free loopback port, answering from this tblEvent CSV
+        static Process StartSqlServer(string sCsv, out int iPort)
+        {
+            TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
+            Free.Start();
+            iPort = ((IPEndPoint)Free.LocalEndpoint).Port;
+            Free.Stop();
+            Process Server = Process.Start(new ProcessStartInfo("mono",
+                string.Format("\"{0}\" {1} \"{2}\"", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServerStandIn.exe"), iPort, sCsv))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            Server.StandardOutput.ReadLine();  // listening
+            return Server;
+        }
+
+        const string EVENT_COLUMNS = "fld_EventDateOnly,fld_EventDirection,fldEventSource,fldEvent,fldEventRuleDesc,fldEventSubject,fld_EventCIP";
+
         [Fact]
         public void IPsFromThePraetorLog_FillTheList_AndTheConnectionTestSucceeds()
         {
@@ -34,18 +50,11 @@ namespace BLMonitor.Tests
                 "2026-12-04,0,SMTPSVC,ACCEPT,Relay denied,hi,192.0.2.7",
                 "2026-12-04,0,PRXPSINK,DELETE,Relay denied,hi,192.0.2.6",
                 "2026-12-04,0,PRXPSINK,ACCEPT,Blocked sender,hi,192.0.2.5" };
-            File.WriteAllLines(sCsv, new[] { "fld_EventDateOnly,fld_EventDirection,fldEventSource,fldEvent,fldEventRuleDesc,fldEventSubject,fld_EventCIP" }
-                .Concat(sEventArr.Concat(sEventArr.Skip(6)).Concat(sEventArr.Skip(6))));
-            TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-            Free.Start();
-            int iPort = ((IPEndPoint)Free.LocalEndpoint).Port;
-            Free.Stop();
-            Process Server = Process.Start(new ProcessStartInfo("mono",
-                string.Format("\"{0}\" {1} \"{2}\"", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServerStandIn.exe"), iPort, sCsv))
-                { UseShellExecute = false, RedirectStandardOutput = true });
+            File.WriteAllLines(sCsv, new[] { EVENT_COLUMNS }.Concat(sEventArr.Concat(sEventArr.Skip(6)).Concat(sEventArr.Skip(6))));
+            int iPort;
+            Process Server = StartSqlServer(sCsv, out iPort);
             try
             {
-                Server.StandardOutput.ReadLine();  // listening
                 ClosedBoxes.Clear();
                 RunGui(() =>
                 {
@@ -78,6 +87,44 @@ namespace BLMonitor.Tests
                     Main.Dispose();
                 });
                 Assert.Contains(ClosedBoxes, s => s.StartsWith("Connection Test: Successful connection made.") && s.Contains("Server Version: 14.00"));
+            }
+            finally
+            {
+                Server.Kill();
+            }
+        }
+
+        [Fact]
+        public void SqlRun_QueriesTheIPsOfThePraetorLogWithTheSavedCriteria()
+        {
+            string sDir = NewDataDir();
+            string sCsv = Path.Combine(sDir, "tblEvent.csv");
+            File.WriteAllLines(sCsv, new[] { EVENT_COLUMNS,
+                "2026-12-03,0,PRXPSINK,ACCEPT,Relay denied,hi,192.0.2.1",
+                "2026-12-04,0,PRXPSINK,REJECT,Relay denied,hi,192.0.2.2",
+                "2026-11-03,0,PRXPSINK,REJECT,Relay denied,hi,192.0.2.3" });
+            int iPort;
+            Process Server = StartSqlServer(sCsv, out iPort);
+            try
+            {
+                BLMSettings Settings = new BLMSettings();
+                Settings.m_DNSBLArr = new[] { "1bl-a.test" };
+                Settings.m_ConnSettings.m_iAuthType = ConnectionSettings.AUTHTYP_SQLSERVER;
+                Settings.m_ConnSettings.m_sServerName = "127.0.0.1," + iPort;
+                Settings.m_ConnSettings.m_sUsername = "blm";
+                Settings.m_Criteria.m_sStartDateTime = "12/01/2026 00:00:00";
+                Settings.m_Criteria.m_sEndDateTime = "12/07/2026 23:59:59";
+                Assert.True(Settings.WriteConfig(Path.Combine(sDir, "BLMonitor.XML")));
+                string sReport = Path.Combine(sDir, "report.html");
+                ClosedBoxes.Clear();
+
+                RunMain(sDir, "/IPSRC:SQL", "/EXPORT:" + sReport);
+
+                Assert.Empty(ClosedBoxes);
+                Assert.False(File.Exists(Path.Combine(sDir, "BLMonitor.ERR")));
+                string sText = File.ReadAllText(sReport);
+                Assert.Contains("@TotalIPs: 2", sText);
+                Assert.Contains("bl-a.test | ", sText);
             }
             finally
             {

@@ -2468,11 +2468,43 @@ namespace DNSBLTracker
 
 
 
+		/// <summary>
+		/// One My Mail Servers pass over the saved mail servers and master list, then its summary
+		/// report is exported and mailed as Execute_MyIPs does.
+		/// </summary>
 		public int Execute_MyServers()
 		{
-			int iStat = BLMSTAT_SUCCESS;
+			ResetMMSWorker();
+			int iWhyLine = lvwMyServerSts.Items.Count;
+			StartMMS();
 
-			return iStat;
+			if (m_MMSWorker != null)
+			{
+				m_MMSWorker.WaitUntilDone();
+
+				while (m_MMSWorker != null)
+				{
+					Application.DoEvents();
+					Thread.Sleep(100);
+				}
+				iWhyLine = lvwMyServerSts.Items.Count - 1;
+			}
+
+			// StartMMS, finding nothing to query, or the handler of a failed pass said why in the
+			// status list.
+			if (!m_MMSQryStats.m_bCompleted)
+			{
+				for (; iWhyLine < lvwMyServerSts.Items.Count; iWhyLine++)
+				{
+					GiveErrorMsg(lvwMyServerSts.Items[iWhyLine].SubItems[1].Text);
+				}
+				return BLMSTAT_ERROR;
+			}
+
+			ReportDlg Rpt = new ReportDlg(this);
+			Rpt.PrepRpt_MyMailServersSummary(ref m_Settings.m_MailSvrColl, lvwBlacklistedSvrs.Items, m_MMSQryStats);
+
+			return Execute_ExportAndMail(Rpt, "My Mail Servers");
 		}
 
 
@@ -2490,8 +2522,7 @@ namespace DNSBLTracker
 			}
 			else if (g_CmdLineArgs.m_sIPSrc == "SQL")
 			{
-				//ok
-				iStat = BLMSTAT_SUCCESS;
+				QueryIPsFromSql(m_Settings.m_Criteria);
 			}
 			else if (File.Exists(g_CmdLineArgs.m_sIPSrc))
 			{
@@ -2514,53 +2545,65 @@ namespace DNSBLTracker
 					Thread.Sleep(100);
 				}
 
-				string sExportPath = "";
-				bool bTempCreated = false;
-				// BLM_NONE_TMP means no export path was given. The generated file is deleted after
-				// a successful mailing.
-				if (g_CmdLineArgs.m_iExportType == PrintableListView.ExportType.BLM_NONE_TMP)
-				{
-					sExportPath = g_CmdLineArgs.GenerateExportPath();
-					bTempCreated = true;
-				}
-				else
-				{
-					sExportPath = g_CmdLineArgs.m_sExportPath;
-				}
-
 				ReportDlg Rpt = new ReportDlg(this);
 				Rpt.PrepRpt_ServerStatus(m_ServerInfoCollection, m_QryStats);
 
-				// Any export type not listed produces a PDF.
-				switch (g_CmdLineArgs.m_iExportType)
-				{
-					case PrintableListView.ExportType.BLM_HTML:
-						Rpt.ExportTo_HTML(sExportPath, false, false);
-					break;
-					case PrintableListView.ExportType.BLM_RTF:
-						Rpt.ExportTo_RTF(sExportPath);
-					break;
-					case PrintableListView.ExportType.BLM_XLS:
-						Rpt.ExportTo_XLS(sExportPath);
-					break;
-					default:
-						Rpt.ExportTo_PDF(sExportPath);
-						break;
-				}
+				iStat = Execute_ExportAndMail(Rpt, "My IPs");
+			}
+			
+			return iStat;
+		}
 
-				if (g_CmdLineArgs.m_bMailing)
+		/// <summary>
+		/// Exports the prepared report to the /EXPORT...: file and mails it with /MAILTO:.
+		/// </summary>
+		private int Execute_ExportAndMail(ReportDlg Rpt, string sRptTitle)
+		{
+			int iStat = BLMSTAT_SUCCESS;
+
+			string sExportPath = "";
+			bool bTempCreated = false;
+			// BLM_NONE_TMP means no export path was given. The generated file is deleted after
+			// a successful mailing.
+			if (g_CmdLineArgs.m_iExportType == PrintableListView.ExportType.BLM_NONE_TMP)
+			{
+				sExportPath = g_CmdLineArgs.GenerateExportPath();
+				bTempCreated = true;
+			}
+			else
+			{
+				sExportPath = g_CmdLineArgs.m_sExportPath;
+			}
+
+			// Any export type not listed produces a PDF.
+			switch (g_CmdLineArgs.m_iExportType)
+			{
+				case PrintableListView.ExportType.BLM_HTML:
+					Rpt.ExportTo_HTML(sExportPath, false, false);
+				break;
+				case PrintableListView.ExportType.BLM_RTF:
+					Rpt.ExportTo_RTF(sExportPath);
+				break;
+				case PrintableListView.ExportType.BLM_XLS:
+					Rpt.ExportTo_XLS(sExportPath);
+				break;
+				default:
+					Rpt.ExportTo_PDF(sExportPath);
+					break;
+			}
+
+			if (g_CmdLineArgs.m_bMailing)
+			{
+				iStat = Execute_MailTo(sRptTitle, sExportPath);
+				if (iStat == BLMSTAT_SUCCESS)
 				{
-					iStat = Execute_MailTo("My IPs", sExportPath);
-					if (iStat == BLMSTAT_SUCCESS)
+					if (bTempCreated)
 					{
-						if (bTempCreated)
-						{
-							File.Delete(sExportPath);
-						}
+						File.Delete(sExportPath);
 					}
 				}
 			}
-			
+
 			return iStat;
 		}
 
