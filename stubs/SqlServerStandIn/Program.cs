@@ -140,6 +140,7 @@ namespace SqlServerStandIn
             Func<string[], string, string> Col = (Fields, sColumn) => Fields[Columns.IndexOf(sColumn)].Trim();
 
             DateTime dtStart = ToDate(Params["@TargetStartDate"]), dtEnd = ToDate(Params["@TargetEndDate"]);
+            string sDirection = Params["@Direction"].Trim();
             string sSource = Regex.Match(sStmt, @"fldEventSource\s*=\s*'([^']*)'", RegexOptions.IgnoreCase).Groups[1].Value;
             var EventPatterns = Regex.Matches(sStmt, @"fldEvent\s+Like\s+'([^']*)'", RegexOptions.IgnoreCase)
                 .Cast<Match>().Select(m => m.Groups[1].Value).ToList();
@@ -149,8 +150,8 @@ namespace SqlServerStandIn
             int iTop = int.Parse(Regex.Match(sStmt, @"TOP\s+(\d+)", RegexOptions.IgnoreCase).Groups[1].Value);
 
             return sLines.Skip(1).Select(l => l.Split(','))
-                .Where(f => ToDate(Col(f, "fld_EventDateOnly")) >= dtStart && ToDate(Col(f, "fld_EventDateOnly")) <= dtEnd)
-                .Where(f => Col(f, "fld_EventDirection") == Params["@Direction"].Trim())
+                .Where(f => { DateTime dtEvent = ToDate(Col(f, "fld_EventDateOnly")); return dtEvent >= dtStart && dtEvent <= dtEnd; })
+                .Where(f => Col(f, "fld_EventDirection") == sDirection)
                 .Where(f => string.Equals(Col(f, "fldEventSource"), sSource, StringComparison.OrdinalIgnoreCase))
                 .Where(f => EventPatterns.Any(p => Like(Col(f, "fldEvent"), p)))
                 .Where(f => ParamLikes.All(pl => Like(Col(f, pl[0]), Params[pl[1]])))
