@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using DNSBLTracker;
 using Xunit;
@@ -165,6 +166,64 @@ namespace BLMonitor.Tests
                 Assert.Equal("blm", Read.m_ConnSettings.m_sUsername);
                 LoadDlg.Dispose();
                 Main.Dispose();
+            });
+        }
+
+        // a mouse button as Mono's X11 driver delivers it: to the control holding the mouse
+        // capture, if one does, else to the control clicked
+        static void Mouse(Control Dlg, Control Clicked, params int[] iMsgArr)
+        {
+            Func<Control, Control> Captor = null;
+            Captor = c => c.Capture ? c : c.Controls.Cast<Control>().Select(Captor).FirstOrDefault(k => k != null);
+            Control To = Captor(Dlg) ?? Clicked;
+            foreach (int iMsg in iMsgArr)
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(To, new object[] { Message.Create(To.Handle, iMsg, (IntPtr)(iMsg == WM_LBUTTONDOWN ? 1 : 0), IntPtr.Zero) });
+        }
+        const int WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
+
+        [Fact]
+        public void ConnectionPage_AfterTheUsernameWarning_TakesTheClickedUsername_AndSavesItOnOK()
+        {
+            string sDir = NewDataDir();
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                ClosedBoxes.Clear();
+                OnModal = Box => { if (!(Box is SettingsDlg)) Box.Close(); };
+                Control Active = null;
+                // the user's steps in the open dialog, on a timer of their own, so the closer
+                // answers the warning meanwhile
+                var Steps = new System.Windows.Forms.Timer { Interval = 500 };
+                Steps.Tick += delegate
+                {
+                    Steps.Stop();
+                    Form Box = Application.OpenForms.OfType<SettingsDlg>().Single();
+                    Get<TabControl>(Box, "tabctrlMain").SelectedTab = Get<TabPage>(Box, "pgSQLConnection");
+                    Get<RadioButton>(Box, "rbSQLServerAuth").Checked = true;
+                    Get<TextBox>(Box, "txtServerName").Focus();
+                    Button btnOK = Get<Button>(Box, "btnOK");
+                    // OK with no username: the warning opens on the press, and the release
+                    // happens while it is open
+                    Mouse(Box, btnOK, WM_LBUTTONDOWN);
+                    TextBox txtUsername = Get<TextBox>(Box, "txtUsername");
+                    Mouse(Box, txtUsername, WM_LBUTTONDOWN, WM_LBUTTONUP);
+                    Active = Box.ActiveControl;
+                    txtUsername.Text = "blm";
+                    Mouse(Box, btnOK, WM_LBUTTONDOWN, WM_LBUTTONUP);
+                    if (Box.DialogResult == DialogResult.None) Box.Close();
+                };
+                Steps.Start();
+                // File > Settings...
+                Call(Main, "menuFileSettings_Click", null, EventArgs.Empty);
+                OnModal = null;
+                Main.Close();
+
+                Assert.Single(ClosedBoxes, s => s.Contains("You must specify a username and password"));
+                Assert.Equal("txtUsername", Active.Name);
+                BLMSettings Read = new BLMSettings();
+                Read.ReadConfig(Path.Combine(sDir, "BLMonitor.XML"));
+                Assert.Equal("blm", Read.m_ConnSettings.m_sUsername);
             });
         }
     }

@@ -36,6 +36,7 @@ namespace DNSBLTracker {
     public bool m_bChanged_MyMailSvrColl = false;
     public bool m_bMMSNeedToReloadMasterList = false;
     private ConnectionSettings m_tmpConnSettings;
+    private bool m_bSQLConnectionRefused = false; // the page's last Validating cancelled
     private DTHelper m_DTHelper = null;
     private CriteriaData m_tmpCriteria = null;
     private System.Windows.Forms.TabControl tabctrlMain;
@@ -1613,8 +1614,9 @@ namespace DNSBLTracker {
     }
     private void pgSQLConnection_Enter(object sender, System.EventArgs e) {
       // Only when focus comes from outside the page: Mono raises Enter again on every focus move
-      // between the page's own controls.
-      if (!pgSQLConnection.ContainsFocus)
+      // between the page's own controls, and after the page's Validating has cancelled a move
+      // (moving focus then would also undo the cancel, so the clicked button keeps the mouse).
+      if (!pgSQLConnection.ContainsFocus && !m_bSQLConnectionRefused)
         this.ActiveControl = txtServerName;
     }
     private void pgSQLConnection_Validating(object sender, CancelEventArgs e) {
@@ -1632,6 +1634,7 @@ namespace DNSBLTracker {
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
         bOK = false;
       }
+      m_bSQLConnectionRefused = !bOK;
       if (!bOK)
         e.Cancel = true;
     }
