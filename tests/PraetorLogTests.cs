@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using DNSBLTracker;
 using Xunit;
@@ -177,8 +176,7 @@ namespace BLMonitor.Tests
             Captor = c => c.Capture ? c : c.Controls.Cast<Control>().Select(Captor).FirstOrDefault(k => k != null);
             Control To = Captor(Dlg) ?? Clicked;
             foreach (int iMsg in iMsgArr)
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(To, new object[] { Message.Create(To.Handle, iMsg, (IntPtr)(iMsg == WM_LBUTTONDOWN ? 1 : 0), IntPtr.Zero) });
+                Call(To, "WndProc", Message.Create(To.Handle, iMsg, (IntPtr)(iMsg == WM_LBUTTONDOWN ? 1 : 0), IntPtr.Zero));
         }
         const int WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
 
