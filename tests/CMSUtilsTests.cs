@@ -78,6 +78,13 @@ namespace BLMonitor.Tests
             Assert.Null(SetTheory.Intersection(new[] { 1 }, new[] { 2 }));
             Assert.Null(SetTheory.Diff(new[] { 1 }, new[] { 1 }));
             Assert.Equal(B, SetTheory.Union(null, B));
+
+            // values past 16 bits, and values repeated in an input, each come out once
+            Assert.Equal(new[] { 1, 40000 }, SetTheory.Diff(new[] { 40000, 1, 1 }, new[] { 5 }));
+            Assert.Null(SetTheory.Diff(new[] { 3, 3 }, new[] { 3 }));
+            Assert.Equal(new[] { 2, 7 }, SetTheory.Union(new[] { 2, 2 }, new[] { 2, 7 }));
+            Assert.Equal(new[] { 3 }, SetTheory.Intersection(new[] { 3, 3 }, new[] { 3, 3 }));
+            Assert.Equal(new[] { 1 }, SetTheory.SymmetricDiff(new[] { 1, 1, 2 }, new[] { 2 }));
         }
     }
 }

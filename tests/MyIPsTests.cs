@@ -128,6 +128,10 @@ namespace BLMonitor.Tests
                 Assert.Equal(new[] { "192.0.2.7", "192.0.2.8", "192.0.2.7" },
                     Main.m_ServerInfoCollection.m_IPAddrColl.Cast<string>().ToArray());
                 Assert.Equal("ex261201.log loaded (3 IPs obtained, 1 duplicate found)", StatusText(Main));
+
+                // a log with no c-ip field gives no IPs, not its first column's
+                File.WriteAllLines(sLog, new[] { "#Fields: s-ip cs-method", "192.0.2.25 HELO" });
+                Assert.Equal(0, Main.ReadSmtpLogFile(sLog));
                 Main.Dispose();
             });
         }

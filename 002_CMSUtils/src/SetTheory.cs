@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Resources;
 
 namespace CMS.Utils
@@ -23,6 +24,9 @@ namespace CMS.Utils
             if (iArrA == null) return null;
             if (iArrB == null) return iArrA;
 
+            // each value once, so a repeated input value is neither emitted twice nor left unmatched
+            iArrA = iArrA.Distinct().ToArray();
+            iArrB = iArrB.Distinct().ToArray();
             int numEls = iArrA.GetLength(0);
             int numElsB = iArrB.GetLength(0);
 
@@ -74,7 +78,7 @@ namespace CMS.Utils
                 {
                     iArrDiff = new int[nResults];
                     for (int ii = 0; ii < nResults; ii++)
-                        iArrDiff[ii] = System.Convert.ToInt16(strResult[ii]);
+                        iArrDiff[ii] = System.Convert.ToInt32(strResult[ii]);
                 }
                 Array.Sort(iArrDiff);
             }
@@ -99,6 +103,9 @@ namespace CMS.Utils
             if (iArrA == null) return iArrB;
             if (iArrB == null) return iArrA;
 
+            // each value once, so a repeated input value is neither emitted twice nor left unmatched
+            iArrA = iArrA.Distinct().ToArray();
+            iArrB = iArrB.Distinct().ToArray();
             int numEls = iArrA.GetLength(0);
             int numElsB = iArrB.GetLength(0);
 
@@ -158,7 +165,7 @@ namespace CMS.Utils
                 {
                     iArrSymDiff = new int[nResults];
                     for (int ii = 0; ii < nResults; ii++)
-                        iArrSymDiff[ii] = System.Convert.ToInt16(strResult[ii]);
+                        iArrSymDiff[ii] = System.Convert.ToInt32(strResult[ii]);
                 }
                 Array.Sort(iArrSymDiff);
             }
@@ -181,6 +188,9 @@ namespace CMS.Utils
             if (iArrA == null) return null;
             if (iArrB == null) return null;
 
+            // each value once, so a repeated input value is neither emitted twice nor left unmatched
+            iArrA = iArrA.Distinct().ToArray();
+            iArrB = iArrB.Distinct().ToArray();
             int numEls = iArrA.GetLength(0);
             int numElsB = iArrB.GetLength(0);
 
@@ -226,7 +236,7 @@ namespace CMS.Utils
                 {
                     iArrIntsctn = new int[nResults];
                     for (int ii = 0; ii < nResults; ii++)
-                        iArrIntsctn[ii] = System.Convert.ToInt16(strResult[ii]);
+                        iArrIntsctn[ii] = System.Convert.ToInt32(strResult[ii]);
                 }
 
                 Array.Sort(iArrIntsctn);
@@ -249,6 +259,9 @@ namespace CMS.Utils
             if (iArrA == null) return iArrB;
             if (iArrB == null) return iArrA;
 
+            // each value once, so a repeated input value is neither emitted twice nor left unmatched
+            iArrA = iArrA.Distinct().ToArray();
+            iArrB = iArrB.Distinct().ToArray();
             int numEls = iArrA.GetLength(0);
             int numElsB = iArrB.GetLength(0);
 
@@ -310,7 +323,7 @@ namespace CMS.Utils
                 {
                     iArrUnion = new int[nResults];
                     for (int ii = 0; ii < nResults; ii++)
-                        iArrUnion[ii] = System.Convert.ToInt16(strResult[ii]);
+                        iArrUnion[ii] = System.Convert.ToInt32(strResult[ii]);
                 }
                 Array.Sort(iArrUnion);
             }

@@ -33,7 +33,7 @@ namespace CMS.Utils
         //  double colon followed by ipv4 address
         // Example: 0000::0000:0000::192.168.1.1
         public const string PATTERN_IPV6_HEX4DECCOMPRESSED =
-            @"\A((?:[0-9A-Fa-f]{1,4}(?::[0-9A-Fa-f]{1,4})*)?) ::((?:[0-9A-Fa-f]{1,4}:)*)(25[0-5]|2[0-4]\d|[0-1]?\d?\d)(\.(25[0-5]|2[0-4]\d|[0-1]?\d?\d)){3}\z";
+            @"\A((?:[0-9A-Fa-f]{1,4}(?::[0-9A-Fa-f]{1,4})*)?)::((?:[0-9A-Fa-f]{1,4}:)*)(25[0-5]|2[0-4]\d|[0-1]?\d?\d)(\.(25[0-5]|2[0-4]\d|[0-1]?\d?\d)){3}\z";
 
         /// <summary>
         /// Checks to see that a proper IPv4 dotted address is entered.

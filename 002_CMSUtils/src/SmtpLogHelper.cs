@@ -67,6 +67,8 @@ namespace CMS.Utils
 
             for (int i = 0; i < m_iNumTargetFields; i++)
             {
+                // -1 until found: a field this line does not list reads as ""
+                m_iTargetFieldPosArr[i] = -1;
                 for (int j = 0; j < iFieldsArrCount; j++)
                 {
                     if (m_sTargetFieldsArr[i] == sFieldsArr[j])
@@ -119,7 +121,7 @@ namespace CMS.Utils
             string[] sTargetInfoArr = new string[m_iNumTargetFields];
             for (int i = 0; i < m_iNumTargetFields; i++)
             {
-                if (m_iTargetFieldPosArr[i] < iArrCount)
+                if (m_iTargetFieldPosArr[i] >= 0 && m_iTargetFieldPosArr[i] < iArrCount)
                 {
                     sTargetInfoArr[i] = sArr[m_iTargetFieldPosArr[i]];
                 }
@@ -174,13 +176,15 @@ namespace CMS.Utils
                 string sLine = "";
                 FileStream Fs = new FileStream(sPath, FileMode.Open,
                     FileAccess.Read, FileShare.ReadWrite);
-                StreamReader Sr = new StreamReader(Fs, System.Text.Encoding.UTF8);
-                while (bSuccess && (sLine = Sr.ReadLine()) != null)
+                using (StreamReader Sr = new StreamReader(Fs, System.Text.Encoding.UTF8))
                 {
-                    bSuccess = ProcessLine(sLine);
-                    iLines++;
+                    while (bSuccess && (sLine = Sr.ReadLine()) != null)
+                    {
+                        bSuccess = ProcessLine(sLine);
+                        iLines++;
+                    }
+                    Sr.Close();
                 }
-                Sr.Close();
             }
             catch (Exception E)
             {

@@ -46,7 +46,7 @@ namespace CMS.Utils
             for (int i = 0; i < sLineArr.GetLength(0); i++)
             {
                 string sLine = sLineArr[i];
-                string[] sElemArr = sLine.Split("=".ToCharArray());
+                string[] sElemArr = sLine.Split("=".ToCharArray(), 2);
                 if (sElemArr.GetLength(0) == 2)
                 {
                     sElemArr[0] = sElemArr[0].Trim(" \r".ToCharArray()).ToUpper();
@@ -92,16 +92,18 @@ namespace CMS.Utils
                 req.Timeout = iTimeout;
                 try
                 {
-                    WebResponse resp = req.GetResponse();
-                    if (resp is HttpWebResponse)
+                    using (WebResponse resp = req.GetResponse())
                     {
-                        DateTime hddt = ((HttpWebResponse)resp).LastModified;
-                        string sMsLastModified = hddt.ToString();
+                        if (resp is HttpWebResponse)
+                        {
+                            DateTime hddt = ((HttpWebResponse)resp).LastModified;
+                            string sMsLastModified = hddt.ToString();
+                        }
+                        Stream respStream = resp.GetResponseStream();
+                        StreamReader Sr = new StreamReader(respStream, System.Text.Encoding.ASCII);
+                        sRespHTML = Sr.ReadToEnd();
+                        resp.Close();
                     }
-                    Stream respStream = resp.GetResponseStream();
-                    StreamReader Sr = new StreamReader(respStream, System.Text.Encoding.ASCII);
-                    sRespHTML = Sr.ReadToEnd();
-                    resp.Close();
                 }
                 catch
                 {
