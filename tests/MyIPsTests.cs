@@ -171,6 +171,31 @@ namespace BLMonitor.Tests
         }
 
         [Fact]
+        public void DNSBLList_ADeleteOrARenameAlone_IsSavedOnExit()
+        {
+            // no server checked, so loading the list marks nothing changed
+            string sDir = NewDataDir();
+            WriteConfig(sDir, "0bl-a.test", "0bl-b.test");
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Get<ListView>(Main, "lvwServers").Items[1].Selected = true;
+                Call(Main, "menuDNSBLDelete_Click", null, EventArgs.Empty);
+                Main.Close();
+
+                Main = StartMainForm(sDir);
+                Assert.Equal(new[] { "bl-a.test" }, Main.m_ServerInfoCollection.Cast<ServerInfo>().Select(s => s.m_sServer));
+                Call(Main, "lvwServers_AfterLabelEdit", null, new LabelEditEventArgs(0, "bl-c.test"));
+                Get<ListView>(Main, "lvwServers").Items[0].Text = "bl-c.test";  // as the list view does after the edit
+                Main.Close();
+
+                Main = StartMainForm(sDir);
+                Assert.Equal(new[] { "bl-c.test" }, Main.m_ServerInfoCollection.Cast<ServerInfo>().Select(s => s.m_sServer));
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
         public void Alerts_NameTheZoneThatNeverAnswersAndTheOneThatListsNothing()
         {
             string sDir = NewDataDir();
@@ -198,6 +223,20 @@ namespace BLMonitor.Tests
                 Assert.Contains("completely unresponsive:\r\n\r\n    slow.test", sAlerts);
                 Assert.Contains("had no blacklisted IPs:\r\n\r\n    slow.test\r\n    nolist.test", sAlerts);
                 Assert.DoesNotContain("bl-a.test", sAlerts);
+                Main.Dispose();
+
+                // the one checked server lists every IP: no alert, an unchecked server aside
+                sAlerts = null;
+                WriteConfig(sDir, "1bl-a.test", "0nolist.test");
+                Main = StartMainForm(sDir);
+                Main.ReadIPFile(sIPFile);
+                Main.Query_UpdIPItem(0, "bl-a.test: 127.0.0.2", "+2");
+                Call(Main, "Query_UpdServerItems", "+2");
+                Main.Query_UpdIPItem(1, "bl-a.test: 127.0.0.2", "+2");
+                Call(Main, "Query_UpdServerItems", "+2");
+                Call(Main, "Query_Done", "Done.");
+                Pump(500);
+                Assert.Null(sAlerts);
                 Main.Dispose();
             });
         }

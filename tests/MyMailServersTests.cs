@@ -104,5 +104,29 @@ namespace BLMonitor.Tests
                 Main.Dispose();
             });
         }
+
+        [Fact]
+        public void PrintSummary_ThatFails_KeepsTheScheduledQueries()
+        {
+            string sDir = NewDataDir();
+            ClosedBoxes.Clear();
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Get<TabControl>(Main, "tabMain").SelectedIndex = 1;
+                Main.AddTimerActions(TimerActions.TMRACT_CHKMMS_START);
+                // OK in the print dialog; there is no printer here, so printing fails
+                OnModal = Box =>
+                {
+                    if (Box.Text == "Print") Box.DialogResult = DialogResult.OK;
+                    else Box.Close();
+                };
+                Call(Main, "menuFilePrintSummary_Click", null, EventArgs.Empty);
+
+                Assert.Contains(ClosedBoxes, s => s.Contains("An error has occurred while trying to print"));
+                Assert.Equal(TimerActions.TMRACT_CHKMMS_START, Main.m_TimerActions & TimerActions.TMRACT_CHKMMS_START);
+                Main.Dispose();
+            });
+        }
     }
 }

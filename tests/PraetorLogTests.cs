@@ -83,10 +83,14 @@ namespace BLMonitor.Tests
                     SettingsDlg Dlg = new SettingsDlg(Main, ref Main.m_Settings, 255, SettingsDlg.TPAGE_SQLCONNECTION);
                     Dlg.Execute_Load(null, EventArgs.Empty);
                     Call(Dlg, "btnTestConnection_Click", null, EventArgs.Empty);
+                    // and with the string edited by hand into a form that is not a connection string
+                    Get<TextBox>(Dlg, "txtConnectionString").Text = "Server=127.0.0.1," + iPort + "; Bogus";
+                    Call(Dlg, "btnTestConnection_Click", null, EventArgs.Empty);
                     Dlg.Dispose();
                     Main.Dispose();
                 });
                 Assert.Contains(ClosedBoxes, s => s.StartsWith("Connection Test: Successful connection made.") && s.Contains("Server Version: 14.00"));
+                Assert.Contains(ClosedBoxes, s => s.StartsWith("Connection Test: Connection failure."));
             }
             finally
             {
@@ -130,6 +134,46 @@ namespace BLMonitor.Tests
             {
                 Server.Kill();
             }
+        }
+
+        [Fact]
+        public void LoadDialog_HoldsALimitSavedAboveTheEditionsLimitToIt()
+        {
+            string sDir = NewDataDir();
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Main.m_Settings.m_Criteria.m_iTopCount = 2000;  // saved by the PRO edition
+                decimal dShown = 0;
+                OnModal = Box =>
+                {
+                    if (Box is LoadIPsFromSqlDlg) dShown = Get<NumericUpDown>(Box, "nudIPLimit").Value;
+                    Box.Close();
+                };
+                Call(Main, "menuFileLoadIPFromSql_Click", null, EventArgs.Empty);
+                Assert.Equal(500, dShown);
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ConnectionPage_KeepsAStoredConnectionStringWithWindowsAuthentication()
+        {
+            string sDir = NewDataDir();
+            string sStored = "Server=127.0.0.1,14330; Database=PraetorLog; Trusted_Connection=True; Connect Timeout=5";
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                Main.m_Settings.m_ConnSettings.m_sConnectionString = sStored;
+                OnModal = Box =>
+                {
+                    if (Box is SettingsDlg) Get<Button>(Box, "btnOK").PerformClick();
+                    else Box.Close();
+                };
+                Call(Main, "menuFileSettings_Click", null, EventArgs.Empty);
+                Assert.Equal(sStored, Main.m_Settings.m_ConnSettings.m_sConnectionString);
+                Main.Dispose();
+            });
         }
 
         [Fact]

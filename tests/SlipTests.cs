@@ -105,6 +105,32 @@ namespace BLMonitor.Tests
         }
 
         [Fact]
+        public void SavedCustomRange_ComesBackAsSavedUnderADayFirstCulture()
+        {
+            string sDir = NewDataDir();
+            RunGui(() =>
+            {
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+                frmMain Main = StartMainForm(sDir);
+                SettingsDlg Dlg = new SettingsDlg(Main, ref Main.m_Settings, 255, SettingsDlg.TPAGE_SQLCRITERIA);
+                Dlg.Execute_Load(null, EventArgs.Empty);
+                Get<RadioButton>(Dlg, "rbCustom").Checked = true;
+                Get<DateTimePicker>(Dlg, "dtStart").Value = new DateTime(2026, 3, 5);
+                Get<DateTimePicker>(Dlg, "dtEnd").Value = new DateTime(2026, 3, 20);
+                Call(Dlg, "pgSQLCriteria_btnOK_Click", null, EventArgs.Empty);
+                Dlg.Dispose();
+
+                Dlg = new SettingsDlg(Main, ref Main.m_Settings, 255, SettingsDlg.TPAGE_SQLCRITERIA);
+                Dlg.Execute_Load(null, EventArgs.Empty);
+                Assert.True(Get<RadioButton>(Dlg, "rbCustom").Checked);
+                Assert.Equal(new DateTime(2026, 3, 5), Get<DateTimePicker>(Dlg, "dtStart").Value.Date);
+                Assert.Equal(new DateTime(2026, 3, 20), Get<DateTimePicker>(Dlg, "dtEnd").Value.Date);
+                Dlg.Dispose();
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
         public void SavedTodayRange_ComesBackAsTodayOnTheCriteriaPage()
         {
             string sDir = NewDataDir();

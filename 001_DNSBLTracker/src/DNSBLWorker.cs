@@ -210,14 +210,15 @@ using dnsblLib;
 				catch(Exception exc)
 				{
 					OnPrRBLException( exc.Message );
+					sInfo = "ERROR: " + exc.Message;
+					sTimingInfo = "";
 				}
             
 				// Forces a collection after each lookup so the per-address engine objects do not
 				// accumulate over a long address list.
 				GC.Collect();
         
-				// If the lookup throws, sInfo keeps whatever the caller passed in, so the error
-				// check below sees the previous address's text and may still report success.
+				// If the lookup throws, sInfo holds its error, so the check below reports failure.
 				if (sInfo.IndexOf("ERROR:") == 0)
 					bWorked = false;
             

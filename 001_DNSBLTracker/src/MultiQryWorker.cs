@@ -95,13 +95,10 @@ public sealed class MultiQryWorker : CMS.AsyncUtils.AsyncOperation
                 m_sInfo = (string) sResult;
                 m_sTiming = (string) sTiming;
 
-                // The leading numeric part of the timing text becomes m_lTickCount. For example,
-                // "+250(x)" parses to 250, and "-12" with no parenthesis parses to -12.
+                // The numeric part after the marker character becomes m_lTickCount. For example,
+                // "+250(x)" parses to 250, and "$8000" with no parenthesis parses to 8000.
                 if ( m_sTiming != "" )
                 {
-                    // Convert.ToInt32 accepts '+' and '-' but throws a FormatException on the
-                    // other marker characters. That is caught below and reported as an exception,
-                    // and then no done event fires.
                     if (  
                         m_sTiming[0] == '+' ||
                         m_sTiming[0] == '-' ||
@@ -120,7 +117,7 @@ public sealed class MultiQryWorker : CMS.AsyncUtils.AsyncOperation
                         {
                             iLenOfNumericString = m_sTiming.Length;
                         }
-                        string sTimeStr = m_sTiming.Substring(0, iLenOfNumericString );
+                        string sTimeStr = m_sTiming.Substring(1, iLenOfNumericString - 1 );
                         m_lTickCount = Convert.ToInt32( sTimeStr );
                     }
                 }

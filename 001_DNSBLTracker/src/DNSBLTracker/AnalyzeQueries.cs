@@ -327,9 +327,9 @@ namespace DNSBLTracker
 			bool bRet = false;
 			int iCnt = this.AllBLCount;
 
-			// When every server in the collection flags every IP, no alert is raised, since the
-			// IPs themselves may all be listed.
-			if ( iCnt > 0 && iCnt < m_SvrInfoColl.Count ) 
+			// When every checked server flags every IP, no alert is raised, since the IPs
+			// themselves may all be listed.
+			if ( iCnt > 0 && iCnt < m_SvrInfoColl.CheckedCount ) 
 			{
 
 				// Server(s) Flags All IPs As Blacklisted

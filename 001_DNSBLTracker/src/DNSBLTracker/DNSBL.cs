@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Sockets;
 
 namespace DNSBLTracker
@@ -166,8 +167,8 @@ namespace DNSBLTracker
 
 			// The start is stamped at midnight and the end at 23:59:59, so both days are covered
 			// in full and any time part set by the helper is dropped.
-			m_sStartDateTime = dtStart.ToString( "MM/dd/yyyy 00:00:00" );
-			m_sEndDateTime = dtEnd.ToString( "MM/dd/yyyy 23:59:59" );
+			m_sStartDateTime = dtStart.ToString( "MM/dd/yyyy 00:00:00", CultureInfo.InvariantCulture );
+			m_sEndDateTime = dtEnd.ToString( "MM/dd/yyyy 23:59:59", CultureInfo.InvariantCulture );
 
 			return( bRetVal );
 		}

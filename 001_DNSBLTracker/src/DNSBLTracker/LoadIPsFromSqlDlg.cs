@@ -448,11 +448,10 @@ namespace DNSBLTracker
 			//apply any feature set restrictions
 			int Limit = m_MainForm.m_FSet.Limit(BLMFeature.FS_MAXMIP_IPS);
 			// Maximum must be set before Value, because NumericUpDown throws when Value falls
-			// outside Minimum..Maximum; a stored m_iTopCount above the feature limit would make
-			// this load fail.
+			// outside Minimum..Maximum; a stored m_iTopCount above the feature limit is held to it.
 			nudIPLimit.Maximum = Limit;
 
-			nudIPLimit.Value = m_Data.m_iTopCount;
+			nudIPLimit.Value = m_MainForm.m_FSet.EnforceLimit(BLMFeature.FS_MAXMIP_IPS, m_Data.m_iTopCount);
 			txtSubject.Text  = m_Data.m_sSubject;
 			txtRuleDesc.Text = m_Data.m_sRuleDesc;
 		}

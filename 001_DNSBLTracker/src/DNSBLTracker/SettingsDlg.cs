@@ -3,6 +3,7 @@
   using System.ComponentModel;
   using System.Windows.Forms;
   using System.IO;
+  using System.Globalization;
   using CMS.Utils;
   using System.Data.SqlClient;
   using System.Net;
@@ -1728,6 +1729,8 @@ namespace DNSBLTracker {
     }
    
     private void rbAuthType_Changed(System.Object sender, System.EventArgs e) {
+      // MemberVarsToControl sets the fields and keeps a stored connection string itself
+      if (m_bLoading) return;
       bool bWindowsAuth = rbWindowsAuth.Checked;
       m_tmpConnSettings.m_iAuthType = (bWindowsAuth ? 0 : 1); 
       EnableSQLServerAuthFields(!bWindowsAuth);
@@ -1756,10 +1759,10 @@ namespace DNSBLTracker {
       // The test uses the text box exactly as shown, including any hand edits, not a string
       // rebuilt from the fields.
       string sConnectionString = txtConnectionString.Text;
-      SqlConnection dbConnection = new SqlConnection(sConnectionString);
       m_MainForm.ShowStatusDlg("Attempting to make a connection...");
       Cursor.Current = Cursors.WaitCursor;
       try {
+        SqlConnection dbConnection = new SqlConnection(sConnectionString);
         dbConnection.Open();
         sMsg = string.Format("Successful connection made.\n\nServer Version: {0}\n\n", 
                               dbConnection.ServerVersion);
@@ -1769,7 +1772,7 @@ namespace DNSBLTracker {
         m_MainForm.UpdateStatusPanels("Connection test was successful.");
         MessageBox.Show(sMsg, "Connection Test");
 
-      } catch (SqlException ex) {
+      } catch (Exception ex) {
         Cursor.Current = Cursors.Default;
         m_MainForm.HideStatusDlg();
         m_MainForm.UpdateStatusPanels("Connection test failed.");
@@ -1842,8 +1845,8 @@ namespace DNSBLTracker {
           default:
             try {
               // If either stored date fails to parse, both dates fall back to today.
-              dtStart = Convert.ToDateTime(m_tmpCriteria.m_sStartDateTime);
-              dtEnd = Convert.ToDateTime(m_tmpCriteria.m_sEndDateTime);
+              dtStart = Convert.ToDateTime(m_tmpCriteria.m_sStartDateTime, CultureInfo.InvariantCulture);
+              dtEnd = Convert.ToDateTime(m_tmpCriteria.m_sEndDateTime, CultureInfo.InvariantCulture);
             } catch {
               m_DTHelper.SetDates_Today( ref dtStart, ref dtEnd );
             }
@@ -2006,10 +2009,9 @@ namespace DNSBLTracker {
         DateTime dtStart = this.dtStart.Value;
         DateTime dtEnd = this.dtEnd.Value;
         // "00:00:00" and "23:59:59" are fixed, so the stored range always covers whole days. An
-        // end date of 5 March gives "03/05/yyyy 23:59:59". The '/' and ':' are replaced by the
-        // current culture's separators.
-        m_tmpCriteria.m_sStartDateTime = dtStart.ToString("MM/dd/yyyy 00:00:00");
-        m_tmpCriteria.m_sEndDateTime = dtEnd.ToString("MM/dd/yyyy 23:59:59");
+        // end date of 5 March gives "03/05/yyyy 23:59:59", whatever the current culture.
+        m_tmpCriteria.m_sStartDateTime = dtStart.ToString("MM/dd/yyyy 00:00:00", CultureInfo.InvariantCulture);
+        m_tmpCriteria.m_sEndDateTime = dtEnd.ToString("MM/dd/yyyy 23:59:59", CultureInfo.InvariantCulture);
 
         string strRange = "";
         if (rbToday.Checked) {

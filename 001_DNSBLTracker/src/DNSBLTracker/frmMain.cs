@@ -2020,6 +2020,9 @@ namespace DNSBLTracker
 				//mark that the data is not logically valid anymore
 				EnableMyIPsPreviewRptButtons(false);
 
+				//Mark that the Settings are dirty
+				m_bChanged = true;
+
 				iCurIndex = lvwServers.Items.IndexOf(lvwServers.SelectedItems[0]);
 			}
 
@@ -2275,6 +2278,8 @@ namespace DNSBLTracker
 				// header is renamed along with it.
 				if (iServerEx < 0)
 				{
+					//Mark that the Settings are dirty
+					m_bChanged = true;
 					SetServerName(e.Item, e.Label);
 					return;
 				}
@@ -4352,22 +4357,24 @@ namespace DNSBLTracker
 				else
 				{
 					// The scheduled My Mail Servers start is held off while the report is prepared
-					// and printed, then re-armed.
+					// and printed, then re-armed, whether or not printing worked.
 					DelTimerActions(TimerActions.TMRACT_CHKMMS_START);
 					Rpt.PrepRpt_MyMailServersSummary(ref m_Settings.m_MailSvrColl, lvwBlacklistedSvrs.Items, m_MMSQryStats);
 				}
 
 				Rpt.PrintReport();
-
-				if (SelTab == pgMyServers)
-				{
-					AddTimerActions(TimerActions.TMRACT_CHKMMS_START);
-				}
 			}
 			catch(Exception ex)
 			{
 				string sMsg = String.Format("An error has occurred while trying to print:\n\n{0}", ex.Message);
 				GiveErrorMsg(sMsg);
+			}
+			finally
+			{
+				if (tabMain.SelectedTab == pgMyServers)
+				{
+					AddTimerActions(TimerActions.TMRACT_CHKMMS_START);
+				}
 			}
 		}
 
@@ -4637,7 +4644,7 @@ namespace DNSBLTracker
 			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, 255, 1);
 			if (Dlg.ShowDialog() == DialogResult.OK)
 			{
-				m_bChanged = Dlg.m_bChanged;
+				m_bChanged = m_bChanged || Dlg.m_bChanged;
 				bSettings_DoUpdateMMS = Dlg.m_bChanged_MyMailSvrColl;
 
 				HandleChangeInSettings(Dlg);
@@ -4811,8 +4818,7 @@ namespace DNSBLTracker
 				}
 				
 				lvwIPs.BeginUpdate();
-				// The IP list is cleared before querying, so a failed query leaves it empty. Only
-				// SqlException is caught here.
+				// The IP list is cleared before querying, so a failed query leaves it empty.
 				lvwIPs.Items.Clear();
 				m_ServerInfoCollection.ClearIPs();
 				lvwIPs.EndUpdate();
@@ -4838,7 +4844,7 @@ namespace DNSBLTracker
 					EnableQueryButtons("tbtnQueryStart", bOkToStart);
 				}
 			}
-			catch (SqlException ex)
+			catch (Exception ex)
 			{
 				sText = String.Format("ERROR: {0}", ex.Message);
 				GiveErrorMsg(sText);
