@@ -135,8 +135,8 @@ public sealed class MMSWorker : CMS.AsyncUtils.AsyncOperation
 
         try
         {
-            // On an exception, sInfo and sTimingInfo keep the values from the previous call. Only
-            // an "ERROR:" result counts as a failure.
+            // On an exception, sInfo takes its error text. Only an "ERROR:" result counts as a
+            // failure.
             bFound = BM.Lookup( m_ServerObjArr, sQRY, ref sResult);
             sInfo = (string) sResult;
             sTimingInfo = (string) (object) BM.TimingInfo;
@@ -149,6 +149,7 @@ public sealed class MMSWorker : CMS.AsyncUtils.AsyncOperation
                 "MMS QueryIP Exception: Info={0}, Timing={1}, {2}", 
                 sResStr, sTimesStr, ex.Message);
             OnPrRBLException( sData );
+            sInfo = "ERROR: " + ex.Message;
         }
 
         // The engine object is released and a collection is forced after every lookup.

@@ -334,7 +334,7 @@ namespace DNSBLTracker
 				m_bMMSAutoSendReport = GetBoolean(sArr[0], true);
 
 				sArr = xh.GetNodeElementInfo("//BLM:MMSSendOnlyWhenBlacklisted", "MMSSendOnlyWhenBlacklisted");
-				m_bMMSSendOnlyWhenBlacklisted = GetBoolean(sArr[0], true);
+				m_bMMSSendOnlyWhenBlacklisted = GetBoolean(sArr[0], false);
 
 				sArr = xh.GetNodeElementInfo("//BLM:HideSponsorWdw", "HideSponsorWdw");
 				m_bHideSponsorWdw = GetBoolean(sArr[0], true);

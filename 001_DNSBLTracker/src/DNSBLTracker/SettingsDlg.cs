@@ -1359,6 +1359,7 @@ namespace DNSBLTracker {
       }
     }
     private void pgMyMailServers_Load(System.Object sender, System.EventArgs e) {
+      m_bLoading = true;
       rbUseCMSMasterList.Checked = m_Settings.m_bMMSUseCMSMasterList;
       rbUseMyMasterList.Checked = !(rbUseCMSMasterList.Checked);
       txtMyMasterListPath.Text = m_Settings.m_sMMSMyMasterDNSBLPath;
@@ -1384,6 +1385,7 @@ namespace DNSBLTracker {
         pgMyMailServers_AddListViewItem(svr);
       }
       AdjustColumnWidths(lvwMailServers);
+      m_bLoading = false;
     }
     private void pgMyMailServers_btnOK_Click(System.Object sender, System.EventArgs e) {
       // The settings receive a new collection built from the temporary one, so later edits in an
@@ -1401,8 +1403,10 @@ namespace DNSBLTracker {
       }
     }
     private void pgMyMailServers_Changed() {
-      m_bChanged = true;
-      m_bChanged_MyMailSvrColl = true;
+      if (!m_bLoading) {
+        m_bChanged = true;
+        m_bChanged_MyMailSvrColl = true;
+      }
     }
 
     private ListViewItem pgMyMailServers_AddListViewItem(MailServerInfo SvrInfo) {

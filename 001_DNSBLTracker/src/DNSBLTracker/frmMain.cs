@@ -3784,7 +3784,7 @@ namespace DNSBLTracker
 					ItemSrv.SubItems[5].ResetStyle();
 				}
 
-				lvwServers.UpdateItem(i);
+				lvwServers.UpdateItem(iServerChkIndex);
 			}
 
 		}
@@ -3815,7 +3815,7 @@ namespace DNSBLTracker
 				{
 				
 					//copy over timing analyses
-					if (i <= iTotalTimings)
+					if (i < iTotalTimings)
 					{
 						string sNum = Arr[i];
 						sNum = sNum.Trim();
@@ -4528,7 +4528,8 @@ namespace DNSBLTracker
 
 			if (dlgOpenExport.ShowDialog() == DialogResult.OK)
 			{
-				ExportCSV_DNSBLStats(dlgOpenExport.FileName);
+				if (!ExportCSV_DNSBLStats(dlgOpenExport.FileName))
+					GiveErrorMsg(String.Format("Failed to export {0}", dlgOpenExport.FileName));
 				m_Settings.m_sExportCSVPath_DNSBL = dlgOpenExport.FileName;
 				m_bChanged = true;
 			}
@@ -4545,7 +4546,8 @@ namespace DNSBLTracker
 
 			if (dlgOpenExport.ShowDialog() == DialogResult.OK)
 			{
-				ExportCSV_IPStats(dlgOpenExport.FileName);
+				if (!ExportCSV_IPStats(dlgOpenExport.FileName))
+					GiveErrorMsg(String.Format("Failed to export {0}", dlgOpenExport.FileName));
 				m_Settings.m_sExportCSVPath_IP = dlgOpenExport.FileName;
 				m_bChanged = true;
 			}
