@@ -3,7 +3,7 @@
 # passing the directives through; relative paths in /IPSRC:, /EXPORT...: and /STARTDIR: are
 # taken from the folder the script is started in.
 here=$(cd "$(dirname "$0")" && pwd)
-out="$here/001_DNSBLTracker/bin/Debug/net48"
+out="$here/DNSBLTracker/bin/Debug/net48"
 [ -f "$out/BLMonitor.exe" ] || dotnet build "$here/BLMonitor.sln" >&2 || exit 1
 for arg in "$@"; do
   case "$arg" in
