@@ -1,5 +1,6 @@
 using System;
 using CMS.Utils;
+using CMS.Controls;
 
 namespace DNSBLTracker
 {
@@ -49,7 +50,7 @@ namespace DNSBLTracker
 			m_sCfgName = "";
 			m_iRptID = -1;
 			m_sIPSrc = "";
-			m_iExportType = -1;
+			m_iExportType = PrintableListView.ExportType.BLM_NONE_TMP;
 			m_sExportPath = "";
 			m_bExporting = false;
 			m_sMailTo = "";
@@ -79,26 +80,26 @@ namespace DNSBLTracker
 
 					case ".HTML":
 					case ".HTM":
-					m_iExportType = 5;
+					m_iExportType = PrintableListView.ExportType.BLM_HTML;
 					// Copies the /EXPORT value into the slot of the detected type, so later reads
 					// by type index find the path.
-					m_CmdLn.m_Values[5] = m_CmdLn.m_Values[4];
+					m_CmdLn.m_Values[INDEX_EXPORTHTML] = m_CmdLn.m_Values[INDEX_EXPORT];
 					break;
 
 					case ".RTF":
 					case ".DOC":
-					m_iExportType = 7;
-					m_CmdLn.m_Values[7] = m_CmdLn.m_Values[4];
+					m_iExportType = PrintableListView.ExportType.BLM_RTF;
+					m_CmdLn.m_Values[INDEX_EXPORTRTF] = m_CmdLn.m_Values[INDEX_EXPORT];
 					break;
 
 					case ".PDF":
-					m_iExportType = 6;
-					m_CmdLn.m_Values[6] = m_CmdLn.m_Values[4];
+					m_iExportType = PrintableListView.ExportType.BLM_PDF;
+					m_CmdLn.m_Values[INDEX_EXPORTPDF] = m_CmdLn.m_Values[INDEX_EXPORT];
 					break;
 
 					case ".XLS":
-					m_iExportType = 8;
-					m_CmdLn.m_Values[8] = m_CmdLn.m_Values[4];
+					m_iExportType = PrintableListView.ExportType.BLM_XLS;
+					m_CmdLn.m_Values[INDEX_EXPORTXLS] = m_CmdLn.m_Values[INDEX_EXPORT];
 					break;
 
 					default:
@@ -113,25 +114,25 @@ namespace DNSBLTracker
 			else if ( m_CmdLn.m_Values[INDEX_EXPORTHTML] != "" ) 
 			{
 				m_bExporting = true;
-				m_iExportType = 5;
+				m_iExportType = PrintableListView.ExportType.BLM_HTML;
 				m_sExportPath = m_CmdLn.GetStr(INDEX_EXPORTHTML);
 			}
 			else if ( m_CmdLn.m_Values[INDEX_EXPORTPDF] != "" ) 
 			{
 				m_bExporting = true;
-				m_iExportType = 6;
+				m_iExportType = PrintableListView.ExportType.BLM_PDF;
 				m_sExportPath = m_CmdLn.GetStr(INDEX_EXPORTPDF);
 			}
 			else if ( m_CmdLn.m_Values[INDEX_EXPORTRTF] != "" ) 
 			{
 				m_bExporting = true;
-				m_iExportType = 7;
+				m_iExportType = PrintableListView.ExportType.BLM_RTF;
 				m_sExportPath = m_CmdLn.GetStr(INDEX_EXPORTRTF);
 			}
 			else if ( m_CmdLn.m_Values[INDEX_EXPORTXLS] != "" ) 
 			{
 				m_bExporting = true;
-				m_iExportType = 8;
+				m_iExportType = PrintableListView.ExportType.BLM_XLS;
 				m_sExportPath = m_CmdLn.GetStr(INDEX_EXPORTXLS);
 			}
 
@@ -164,15 +165,15 @@ namespace DNSBLTracker
 
 			switch ( m_iExportType ) 
 			{
-				case 8: // xls
+				case PrintableListView.ExportType.BLM_XLS:
 					sExt = "XLS";
 					break;
 
-				case 5:
+				case PrintableListView.ExportType.BLM_HTML:
 					sExt = "HTML";
 					break;
 
-				case 7:
+				case PrintableListView.ExportType.BLM_RTF:
 					sExt = "RTF";
 					break;
 

@@ -234,7 +234,7 @@ namespace DNSBLTracker
 
 			m_sError = "";
 			m_ConnSettings.m_sServerName = "(local)";
-			m_ConnSettings.m_iAuthType = 0;
+			m_ConnSettings.m_iAuthType = ConnectionSettings.AUTHTYP_WINDOWS;
 			m_ConnSettings.m_sUsername = "";
 			m_ConnSettings.m_sPassword = "";
 			bStatus = xh.Load(sXmlPath);

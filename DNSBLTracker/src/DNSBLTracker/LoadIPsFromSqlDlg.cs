@@ -429,7 +429,7 @@ namespace DNSBLTracker
 		{
 			BLMSettings Settings = m_MainForm.m_Settings;
 
-			SettingsDlg dlg = new SettingsDlg(m_MainForm, ref Settings, 8, 8);
+			SettingsDlg dlg = new SettingsDlg(m_MainForm, ref Settings, SettingsDlg.TPAGE_SQLCONNECTION, SettingsDlg.TPAGE_SQLCONNECTION);
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				// The connection string is read from the local Settings, which SettingsDlg
@@ -459,14 +459,14 @@ namespace DNSBLTracker
 		private void DateRange_RB_Clicked(object sender, System.EventArgs e)
 		{
 			Hashtable ht = new Hashtable(20, 0.5f);
-			ht.Add("rbToday",      0);
-			ht.Add("rbThisWeek",   1);
-			ht.Add("rbThisMonth",  2);
-			ht.Add("rbYesterday",  3);
-			ht.Add("rbLastWeek",   4);
-			ht.Add("rbLastMonth",  5);
-			ht.Add("rbLast7Days",  6);
-			ht.Add("rbLast30Days", 7);
+			ht.Add("rbToday",      CriteriaData.TODAY);
+			ht.Add("rbThisWeek",   CriteriaData.THISWEEK);
+			ht.Add("rbThisMonth",  CriteriaData.THISMONTH);
+			ht.Add("rbYesterday",  CriteriaData.YESTERDAY);
+			ht.Add("rbLastWeek",   CriteriaData.LASTWEEK);
+			ht.Add("rbLastMonth",  CriteriaData.LASTMONTH);
+			ht.Add("rbLast7Days",  CriteriaData.LAST7DAYS);
+			ht.Add("rbLast30Days", CriteriaData.LAST30DAYS);
 			ht.Add("rbCustom",     8);
 
 			System.DateTime sdt = dtStart.Value;
@@ -479,14 +479,14 @@ namespace DNSBLTracker
 			// have its Name listed above; an unlisted name gives null and the cast throws.
 			switch ( (int) ht[rbname] )
 			{
-				case 0: m_DTHelper.SetDates_Today(ref sdt, ref edt);     break;
-				case 1: m_DTHelper.SetDates_ThisWeek(ref sdt, ref edt);  break;
-				case 2: m_DTHelper.SetDates_ThisMonth(ref sdt, ref edt); break;
-				case 3: m_DTHelper.SetDates_Yesterday(ref sdt, ref edt); break;
-				case 4: m_DTHelper.SetDates_LastWeek(ref sdt, ref edt);  break;
-				case 5: m_DTHelper.SetDates_LastMonth(ref sdt, ref edt); break;
-				case 6: m_DTHelper.SetDates_LastNDays(ref sdt, ref edt,  7); break;
-				case 7: m_DTHelper.SetDates_LastNDays(ref sdt, ref edt, 30); break;
+				case CriteriaData.TODAY: m_DTHelper.SetDates_Today(ref sdt, ref edt);     break;
+				case CriteriaData.THISWEEK: m_DTHelper.SetDates_ThisWeek(ref sdt, ref edt);  break;
+				case CriteriaData.THISMONTH: m_DTHelper.SetDates_ThisMonth(ref sdt, ref edt); break;
+				case CriteriaData.YESTERDAY: m_DTHelper.SetDates_Yesterday(ref sdt, ref edt); break;
+				case CriteriaData.LASTWEEK: m_DTHelper.SetDates_LastWeek(ref sdt, ref edt);  break;
+				case CriteriaData.LASTMONTH: m_DTHelper.SetDates_LastMonth(ref sdt, ref edt); break;
+				case CriteriaData.LAST7DAYS: m_DTHelper.SetDates_LastNDays(ref sdt, ref edt,  7); break;
+				case CriteriaData.LAST30DAYS: m_DTHelper.SetDates_LastNDays(ref sdt, ref edt, 30); break;
 				// Custom keeps the pickers' current values; the assignments below write them back
 				// unchanged.
 				case 8: break; //do nothing; user has set his/her own date

@@ -106,7 +106,7 @@ namespace DNSBLTracker
 					lVal = Convert.ToInt32(sTime);
 					// A time of 8000 ms or more is reclassified as a timeout, whatever prefix was
 					// given.
-					if (lVal >= 8000)
+					if (lVal >= frmMain.BLM_CONSIDER_AS_TIMEOUT)
 					{
 						cPrefix = QRYPREFIX_TIMEOUT;
 					}

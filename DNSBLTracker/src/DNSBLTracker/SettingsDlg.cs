@@ -1399,7 +1399,7 @@ namespace DNSBLTracker {
         m_Settings.m_iMMSRequeryPeriod = Convert.ToInt32(nudMMSRequeryPeriod.Value);
       } catch {
         // The fallback of 60 equals the designer minimum of the requery period.
-        m_Settings.m_iMMSRequeryPeriod = 60;
+        m_Settings.m_iMMSRequeryPeriod = BLMSettings.DEFAULT_MMS_REQUERYPERIOD;
       }
     }
     private void pgMyMailServers_Changed() {
@@ -1415,10 +1415,9 @@ namespace DNSBLTracker {
       li = lvwMailServers.Items.Add(SvrInfo.m_sServerName);
       if (li != null) {
         li.Checked = SvrInfo.m_bChecked;
-        // TPAGE_SQLCRITERIA/8 is 0x10/8 = 2, so the loop runs for ii = 1 and 2 and adds the IP and
-        // description subitems. EditServer relies on these being SubItems[1] and [2], matching
-        // colIP and colDesc.
-        for (int ii=1; ii<=(TPAGE_SQLCRITERIA/8); ii++) {
+        // The loop runs for ii = 1 and 2 and adds the IP and description subitems. EditServer
+        // relies on these being SubItems[1] and [2], matching colIP and colDesc.
+        for (int ii=1; ii<=2; ii++) {
           switch (ii) {
             case 1: li.SubItems.Add(SvrInfo.m_sIP);   break;
             case 2: li.SubItems.Add(SvrInfo.m_sDesc); break;
@@ -1545,8 +1544,7 @@ namespace DNSBLTracker {
         case (int)(Keys.Insert):
           pgMyMailServers_AddNewServer();
           break;
-        // 13 is the value of Keys.Enter.
-        case 13: // Enter
+        case (int)(Keys.Enter):
           pgMyMailServers_EditServer();
           break;
       }
@@ -1634,7 +1632,7 @@ namespace DNSBLTracker {
       }
       // m_iAuthType 1 is SQL Server authentication, as set by ControlToMemberVars. An empty
       // username cancels leaving the page.
-      if (m_tmpConnSettings.m_iAuthType == 1 && m_tmpConnSettings.m_sUsername == "") {
+      if (m_tmpConnSettings.m_iAuthType == ConnectionSettings.AUTHTYP_SQLSERVER && m_tmpConnSettings.m_sUsername == "") {
         MessageBox.Show("You must specify a username and password", "ERROR",
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
         bOK = false;
@@ -1688,7 +1686,7 @@ namespace DNSBLTracker {
         m_tmpConnSettings.m_sServerName = txtServerName.Text;
         m_tmpConnSettings.m_sUsername = txtUsername.Text;
         m_tmpConnSettings.m_sPassword = txtPassword.Text;
-        m_tmpConnSettings.m_iAuthType = rbWindowsAuth.Checked ? 0 : 1;
+        m_tmpConnSettings.m_iAuthType = rbWindowsAuth.Checked ? ConnectionSettings.AUTHTYP_WINDOWS : ConnectionSettings.AUTHTYP_SQLSERVER;
       }
     }
     private void MemberVarsToControl() {
@@ -1699,7 +1697,7 @@ namespace DNSBLTracker {
       // when none is stored.
       txtConnectionString.Text = (m_tmpConnSettings.m_sConnectionString != "") ? 
                                   m_tmpConnSettings.m_sConnectionString : GenerateConnectionString(m_tmpConnSettings);
-      bool bSQLServerAuth = ((m_tmpConnSettings.m_iAuthType == 0) ? false : true);
+      bool bSQLServerAuth = ((m_tmpConnSettings.m_iAuthType == ConnectionSettings.AUTHTYP_WINDOWS) ? false : true);
       rbWindowsAuth.Checked = !bSQLServerAuth;
       rbSQLServerAuth.Checked = bSQLServerAuth;
       EnableSQLServerAuthFields(bSQLServerAuth);
@@ -1713,7 +1711,7 @@ namespace DNSBLTracker {
 
     public static string GenerateConnectionString(ConnectionSettings ConnSettings) {
       string sResult = "";
-      if (ConnSettings.m_iAuthType == 0) {
+      if (ConnSettings.m_iAuthType == ConnectionSettings.AUTHTYP_WINDOWS) {
         // Auth type 0 means Windows authentication and anything else means SQL Server
         // authentication. With server "(local)" and type 0 the result is "Server=(local);
         // Database=PraetorLog; Persist Security Info=False; Trusted_Connection=True;".
@@ -1736,7 +1734,7 @@ namespace DNSBLTracker {
       // MemberVarsToControl sets the fields and keeps a stored connection string itself
       if (m_bLoading) return;
       bool bWindowsAuth = rbWindowsAuth.Checked;
-      m_tmpConnSettings.m_iAuthType = (bWindowsAuth ? 0 : 1); 
+      m_tmpConnSettings.m_iAuthType = (bWindowsAuth ? ConnectionSettings.AUTHTYP_WINDOWS : ConnectionSettings.AUTHTYP_SQLSERVER); 
       EnableSQLServerAuthFields(!bWindowsAuth);
 
       pgSQLConnection_Changed();

@@ -24,7 +24,7 @@ namespace DNSBLTracker
 		public const string BLM_TITLE = "BL-Monitor: DNS Blacklist Monitoring Tool";
 		public const string BLM_TITLE_PRO= "BL-Monitor PRO: DNS Blacklist Monitoring Tool";
         /// <summary>
-        /// Not referenced anywhere in this form.
+        /// ServerInfo.ParseTiming reads a lookup time this long or longer as a timeout.
         /// </summary>
         public const long BLM_CONSIDER_AS_TIMEOUT = 8000;
 		public const string BLM_DEFAULT_NEWSERVERNAME = "NEW-SERVER";
@@ -2307,7 +2307,7 @@ namespace DNSBLTracker
 			bool bResult = false;
 			try
 			{
-				if (m_LatestVersion.m_iStatus == 0)
+				if (m_LatestVersion.m_iStatus == CMSVersionInfo.CMSVER_SUCCESS)
 				{
 					string sCurVersion = GetVersionString();
 					if ((m_LatestVersion.IsNewerThan(sCurVersion)) && (m_LatestVersion.m_sDownloadURL != null) && (m_LatestVersion.m_sDownloadURL != ""))
@@ -2373,7 +2373,7 @@ namespace DNSBLTracker
 			bool bResult = false;
 			Result = DialogResult.No;
 
-			if ((m_LatestVersion.m_iStatus == 0) && (IsEarlierThanToday(m_Settings.m_sLastAnnouncementDisplayed)))
+			if ((m_LatestVersion.m_iStatus == CMSVersionInfo.CMSVER_SUCCESS) && (IsEarlierThanToday(m_Settings.m_sLastAnnouncementDisplayed)))
 			{
 				int iTargetIndex = -1;
 
@@ -2816,7 +2816,7 @@ namespace DNSBLTracker
 				else
 				{
 					//website unreachable
-					if (m_LatestVersion.m_iStatus == -3)
+					if (m_LatestVersion.m_iStatus == CMSVersionInfo.CMSVER_WEBTIMEOUT)
 					{
 						GiveWarningMsg("BLMonitor detected a possible problem with your Internet connection.\r\nPlease verify that this machine is connected to the Internet before\r\nproceeding with a query.");
 						UpdateStatusPanels("There may be a problem with your Internet connection");
@@ -3600,22 +3600,22 @@ namespace DNSBLTracker
 					
 					if (cPrefix == '+')
 					{
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].BackColor = Color.Black;
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].ForeColor = Color.Yellow;
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].Text = sNew_TimeField;
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].BackColor = Color.Black;
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].ForeColor = Color.Yellow;
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = sNew_TimeField;
 					} 
 					else if (cPrefix == '-' || cPrefix == '!')
 					{
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].ForeColor = Color.Blue;
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].Text = sNew_TimeField;
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].ForeColor = Color.Blue;
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = sNew_TimeField;
 					}
 					else if (sNark[0] == '~')
 					{
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].Text = "~~";
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = "~~";
 					}
 					else
 					{
-						lvwIPs.Items[iItemIndex].SubItems[(iIndexColl+2)].Text = "---";
+						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = "---";
 					}
 				}
 
@@ -3695,9 +3695,9 @@ namespace DNSBLTracker
 				ServerInfo Server = m_ServerInfoCollection[iServerChkIndex];
 
 				//Clear the row
-				ItemSrv.SubItems[1].ResetStyle();
-				ItemSrv.SubItems[4].ResetStyle();
-				ItemSrv.SubItems[5].ResetStyle();
+				ItemSrv.SubItems[SVRCOL_RANK + 1].ResetStyle();
+				ItemSrv.SubItems[SVRCOL_PCTFOUND + 1].ResetStyle();
+				ItemSrv.SubItems[SVRCOL_AVGRESPONSE + 1].ResetStyle();
 
 				UpdateServerItem(iServerChkIndex, Server);
 				lvwServers.UpdateItem(iServerChkIndex);
@@ -3752,36 +3752,36 @@ namespace DNSBLTracker
 				int iServerChkIndex = lvwServers.Items.IndexOf(ItemSrv);
 				ServerInfo Server = m_ServerInfoCollection[iServerChkIndex];
 
-				ItemSrv.SubItems[1].Text = Convert.ToString(Server.m_iRankScore);
+				ItemSrv.SubItems[SVRCOL_RANK + 1].Text = Convert.ToString(Server.m_iRankScore);
 
 				if (Server.m_iRankScore == 1)
 				{
-					ItemSrv.SubItems[1].ForeColor = Color.White;
-					ItemSrv.SubItems[1].BackColor = Color.Green;
+					ItemSrv.SubItems[SVRCOL_RANK + 1].ForeColor = Color.White;
+					ItemSrv.SubItems[SVRCOL_RANK + 1].BackColor = Color.Green;
 				}
 				else
 				{
-					ItemSrv.SubItems[1].ResetStyle();
+					ItemSrv.SubItems[SVRCOL_RANK + 1].ResetStyle();
 				}
 
 				if (Server.m_iRankBL == 1)
 				{
-					ItemSrv.SubItems[4].ForeColor = Color.Blue;
-					ItemSrv.SubItems[4].BackColor = Color.Yellow;
+					ItemSrv.SubItems[SVRCOL_PCTFOUND + 1].ForeColor = Color.Blue;
+					ItemSrv.SubItems[SVRCOL_PCTFOUND + 1].BackColor = Color.Yellow;
 				}
 				else
 				{
-					ItemSrv.SubItems[4].ResetStyle();
+					ItemSrv.SubItems[SVRCOL_PCTFOUND + 1].ResetStyle();
 				}
 
 				if (Server.m_iRankResponseTime == 1)
 				{
-					ItemSrv.SubItems[5].ForeColor = Color.Blue;
-					ItemSrv.SubItems[5].BackColor = Color.Yellow;
+					ItemSrv.SubItems[SVRCOL_AVGRESPONSE + 1].ForeColor = Color.Blue;
+					ItemSrv.SubItems[SVRCOL_AVGRESPONSE + 1].BackColor = Color.Yellow;
 				}
 				else
 				{
-					ItemSrv.SubItems[5].ResetStyle();
+					ItemSrv.SubItems[SVRCOL_AVGRESPONSE + 1].ResetStyle();
 				}
 
 				lvwServers.UpdateItem(iServerChkIndex);
@@ -4643,7 +4643,7 @@ namespace DNSBLTracker
 				HideStatusDlg();
 			}
 
-			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, 255, 1);
+			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, SettingsDlg.TPAGE_ALL, SettingsDlg.TPAGE_GENERAL);
 			if (Dlg.ShowDialog() == DialogResult.OK)
 			{
 				m_bChanged = m_bChanged || Dlg.m_bChanged;
@@ -5070,7 +5070,7 @@ namespace DNSBLTracker
 		private void menuRegister_Click(object sender, EventArgs e)
 		{
 			m_bInSettingsDlg = true;
-			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, 1, 1);
+			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, SettingsDlg.TPAGE_GENERAL, SettingsDlg.TPAGE_GENERAL);
 			if (Dlg.ShowDialog() == DialogResult.OK)
 			{
 				HandleChangeInSettings(Dlg);
@@ -5324,7 +5324,7 @@ namespace DNSBLTracker
 
 		private void menuTestSettings_Click(object sender, System.EventArgs e)
 		{
-			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, 255, 8);
+			SettingsDlg Dlg = new SettingsDlg(this, ref m_Settings, SettingsDlg.TPAGE_ALL, SettingsDlg.TPAGE_SQLCONNECTION);
 			Dlg.ShowDialog();
 		}
 
