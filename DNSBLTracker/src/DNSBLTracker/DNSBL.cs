@@ -81,8 +81,7 @@ namespace DNSBLTracker
 			m_sEndDateTime = Src.m_sEndDateTime ;
 			m_sDateRangeShortcut = Src.m_sDateRangeShortcut;
 
-			// The doubled assignment just copies the source domain once.
-			m_sLocalDomain = m_sLocalDomain = Src.m_sLocalDomain ;
+			m_sLocalDomain = Src.m_sLocalDomain ;
 			m_iDirection = Src.m_iDirection;
 
 			m_sSortBy = Src.m_sSortBy;

@@ -1279,8 +1279,6 @@ namespace DNSBLTracker
 
 			if( RptSel == null ) return;
 
-			ExportOptions ExpOpts	= new ExportOptions();
-
 				HTMLFormatOptions		HTMLFormat	= new HTMLFormatOptions();
 				DiskFileDestinationOptions	DiskOpts	= new DiskFileDestinationOptions();
 

@@ -32,8 +32,7 @@ namespace DNSBLTracker
         /// </summary>
         protected ServerDS(SerializationInfo info, StreamingContext context)
         {
-            string s = null;
-            s = (string)info.GetValue("XmlSchema", typeof(string));
+            string s = (string)info.GetValue("XmlSchema", typeof(string));
             if (s != null)
             {
                 var ds = new DataSet();

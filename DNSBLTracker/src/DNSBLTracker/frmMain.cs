@@ -2384,11 +2384,11 @@ namespace DNSBLTracker
 					Result = MessageBox.Show(sVersionPrompt, BLM_MSGBOX_TITLE, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (Result == DialogResult.Yes)
 					{
-						m_Settings.m_sLastAnnouncementDate = ((TaggedURL)m_LatestVersion.m_NewsURLs[iTargetIndex]).m_sTag;
+						m_Settings.m_sLastAnnouncementDate = m_LatestVersion.m_NewsURLs[iTargetIndex].m_sTag;
 						m_Settings.m_sLastAnnouncementDisplayed = DateTime.Now.ToString();
 						m_bChanged = true;
 
-						ShowHelpURL(((TaggedURL)m_LatestVersion.m_NewsURLs[iTargetIndex]).m_sURL);
+						ShowHelpURL(m_LatestVersion.m_NewsURLs[iTargetIndex].m_sURL);
 						this.WindowState = FormWindowState.Minimized;
 					}
 					else
@@ -3457,7 +3457,7 @@ namespace DNSBLTracker
 		private void Query_Failed(object oSender, ThreadExceptionEventArgs E)
 		{
 			ClearDNSBLWorker();
-			string sError = String.Format("Error ({0}): {1}", ((Exception)E.Exception).GetType().ToString(), E.Exception.Message);
+			string sError = String.Format("Error ({0}): {1}", E.Exception.GetType().ToString(), E.Exception.Message);
 			UpdateStatusPanels(sError);
 		}
 
@@ -3959,7 +3959,7 @@ namespace DNSBLTracker
 		{
 			ClearMMSWorker();
 			AddTimerActions(TimerActions.TMRACT_CHKMMS_START);
-			string sError = String.Format("My Mail Server Error ({0}): {1}", ((Exception)E.Exception).GetType().ToString(), 
+			string sError = String.Format("My Mail Server Error ({0}): {1}", E.Exception.GetType().ToString(), 
 				E.Exception.Message);
 			lvwMyServerSts.AddTSText(sError, Color.Red);
 		}
@@ -4138,7 +4138,7 @@ namespace DNSBLTracker
 
 			// With a 60 minute period (7200 ticks) and a tick count of 1000, 6200 ticks remain.
 			// That is 3100 seconds, so the next query is about 51.7 minutes from now.
-			long lNextSeconds = (long)lNext/(long)TicksInSecond(1);
+			long lNextSeconds = lNext/TicksInSecond(1);
 			tsFragment = new System.TimeSpan(0, 0, Convert.ToInt32(lNextSeconds));
 
 			DateTime dtNextQ = dtNow + tsFragment;
@@ -4210,7 +4210,7 @@ namespace DNSBLTracker
 		private void BCQuery_Failed(object oSender, ThreadExceptionEventArgs E)
 		{
 			ClearBCWorker();
-			string sError = String.Format("Best combo computation Error ({0}): {1}", ((Exception)E.Exception).GetType().ToString(), 
+			string sError = String.Format("Best combo computation Error ({0}): {1}", E.Exception.GetType().ToString(), 
 				E.Exception.Message);
 			UpdateStatusPanels(sError);
 		}
