@@ -182,9 +182,9 @@ public sealed class BCWorker : CMS.AsyncUtils.AsyncOperation
 		return( iRet );
 	}
 
-	private void RecordFindings(int iCheckedIndex, long lTotBLCount) 
+	private void RecordFindings(int iComboIndex, long lTotBLCount) 
 	{
-		int[] iCombo = Combinatorics.ParseComboAsInts(m_sComboColl[iCheckedIndex]);
+		int[] iCombo = Combinatorics.ParseComboAsInts(m_sComboColl[iComboIndex]);
 
 		int iCnt = iCombo.GetLength(0);
 
@@ -202,7 +202,7 @@ public sealed class BCWorker : CMS.AsyncUtils.AsyncOperation
 		// store the raw combo string
 		// store the svr check indexes: 0,3,5
 		// store the BL count: 1025
-		string sCombo = string.Format("{0}|{1}|{2}", m_sComboColl[iCheckedIndex], sSvrIndexes, lTotBLCount.ToString());
+		string sCombo = string.Format("{0}|{1}|{2}", m_sComboColl[iComboIndex], sSvrIndexes, lTotBLCount.ToString());
 		m_sBestComboColl.Add(sCombo);
 	}
 
@@ -243,9 +243,9 @@ public sealed class BCWorker : CMS.AsyncUtils.AsyncOperation
 				long lTotBLCount = 0;
 
 				// determine which of the combos has highest results
-				int iCheckedIndex = this.DetermineBestCombination(ref lTotBLCount);
+				int iComboIndex = this.DetermineBestCombination(ref lTotBLCount);
 
-				this.RecordFindings(iCheckedIndex, lTotBLCount);
+				this.RecordFindings(iComboIndex, lTotBLCount);
 			}
 
 			if ( !bCanceled ) 

@@ -333,13 +333,13 @@ namespace DNSBLTracker
 			{
 
 				// Server(s) Flags All IPs As Blacklisted
-				string sNoRspSvr = GetTabbedItems(m_sAllBLColl, 4, "");
+				string sAllBLSvr = GetTabbedItems(m_sAllBLColl, 4, "");
 
 				string sMsg = string.Format("The following DNSBL server(s) seem to blacklist all IP addresses just queried:\r\n\r\n" +
 					"{0}\r\n" +
 					"Depending on the source and quantity of the IP addresses, this could mean the DNSBL server is not reliable to be used.  There have been occassions when DNSBL operators blacklisted the entire Internet for various reasons." +
 					"\r\n(For more information, visit: http://www.vendor.example/BLMShared/AlertBlacklistAll.htm)"
-					, sNoRspSvr);
+					, sAllBLSvr);
 
 				m_sIssueColl.Add(sMsg);
 
@@ -361,13 +361,13 @@ namespace DNSBLTracker
 			{
 
 				// Server(s) have all IPs as not listed
-				string sNoRspSvr = GetTabbedItems(m_sAllUnlistedColl, 4, "");
+				string sAllUnlistedSvr = GetTabbedItems(m_sAllUnlistedColl, 4, "");
 
 				string sMsg = string.Format("The following DNSBL server(s) had no blacklisted IPs:" +
 					"\r\n\r\n{0}\r\n" +
 					"This may be because they were not specified correctly." +
 					"\r\n(For more information, visit: http://www.vendor.example/BLMShared/AlertNoneBlacklist.htm)"
-					, sNoRspSvr);
+					, sAllUnlistedSvr);
 
 				m_sIssueColl.Add(sMsg);
 

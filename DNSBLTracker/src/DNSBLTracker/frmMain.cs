@@ -2036,7 +2036,7 @@ namespace DNSBLTracker
 				lvwIPs.Columns.RemoveAt(iIndex + IPBASE_COLUMN_COUNT);
 
 				//scan through the IP List View and delete row result and timing columns
-				for(int iRow = 0, iCol = lvwIPs.Items.Count; iRow < iCol; iRow ++)
+				for(int iRow = 0, iRowCount = lvwIPs.Items.Count; iRow < iRowCount; iRow ++)
 				{
 					lvwIPs.Items[iRow].SubItems.RemoveAt(iIndex + IPBASE_COLUMN_COUNT);
 				}
@@ -2118,7 +2118,7 @@ namespace DNSBLTracker
 					lvwIPs.Columns.Insert(iInsertIndex, sNeoServer, 50, HorizontalAlignment.Center);
 
 					//add a subitem to each row in lvwIPs, but not the 'LastInfo' column
-					for(int iRow = 0, iCol = lvwIPs.Items.Count; iRow < iCol; iRow ++)
+					for(int iRow = 0, iRowCount = lvwIPs.Items.Count; iRow < iRowCount; iRow ++)
 					{
 						ListViewItem.ListViewSubItem subItem = new ListViewItem.ListViewSubItem();
 						subItem.Text = "";
@@ -3564,7 +3564,7 @@ namespace DNSBLTracker
 				{
 					iCount = i;
 
-					string sNark = Arr[i];
+					string sServerTiming = Arr[i];
 					char cPrefix = ' ';
 
 					ServerInfo Server;
@@ -3572,7 +3572,7 @@ namespace DNSBLTracker
 					
 					string sErrText = "";
 
-					lResult = ServerInfo.ParseTiming(sNark, ref cPrefix, ref sErrText);
+					lResult = ServerInfo.ParseTiming(sServerTiming, ref cPrefix, ref sErrText);
 
 					if (lResult == 0)
 					{
@@ -3609,7 +3609,7 @@ namespace DNSBLTracker
 						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].ForeColor = Color.Blue;
 						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = sNew_TimeField;
 					}
-					else if (sNark[0] == '~')
+					else if (sServerTiming[0] == '~')
 					{
 						lvwIPs.Items[iItemIndex].SubItems[iIndexColl + IPBASE_COLUMN_COUNT].Text = "~~";
 					}
