@@ -139,13 +139,13 @@ namespace CMS.Utils
         public bool
             ProcessLine(string sLine)
         {
-            bool bSyccess = true;
+            bool bSuccess = true;
 
             sLine = sLine.TrimStart();
 
             if (sLine.Length == 0)
             {
-                return bSyccess;
+                return bSuccess;
             }
 
             if (sLine[0] == '#')
@@ -156,11 +156,11 @@ namespace CMS.Utils
             {
                 if (m_bDefLineEncountered)
                 {
-                    bSyccess = ParseLine(sLine);
+                    bSuccess = ParseLine(sLine);
                 }
             }
 
-            return bSyccess;
+            return bSuccess;
         }
 
         public int

@@ -122,30 +122,30 @@ namespace CMS.Utils
             return bSuccess;
         }
 
-        // returns false if the exe version is older than
-        // the version indicated by sTargetVersion in gcsversion.txt
+        // returns true if the version read from the website (m_sVersion)
+        // is newer than sTargetVersion
         public bool
             IsNewerThan(string sTargetVersion)
         {
-            bool bExeVersionNewerThanTarget = false;
+            bool bNewerThanTarget = false;
             string [] sTargetArr = sTargetVersion.Split(".".ToCharArray());
-            string [] sExeVersionArr = m_sVersion.Split(".".ToCharArray());
+            string [] sVersionArr = m_sVersion.Split(".".ToCharArray());
             int iTargetArr = sTargetArr.GetLength(0);
-            int iExeVersionArr = sExeVersionArr.GetLength(0);
-            if (iExeVersionArr > iTargetArr)
+            int iVersionArr = sVersionArr.GetLength(0);
+            if (iVersionArr > iTargetArr)
             {
-                iExeVersionArr = iTargetArr;
+                iVersionArr = iTargetArr;
             }
-            for (int i = 0; i < iExeVersionArr && ! bExeVersionNewerThanTarget; i++)
+            for (int i = 0; i < iVersionArr && ! bNewerThanTarget; i++)
             {
-                long iExeVersionArrElem;
+                long iVersionArrElem;
                 try
                 {
-                    iExeVersionArrElem = System.Convert.ToInt32(sExeVersionArr[i]);
+                    iVersionArrElem = System.Convert.ToInt32(sVersionArr[i]);
                 }
                 catch
                 {
-                    iExeVersionArrElem = 0;
+                    iVersionArrElem = 0;
                 }
                 long iTargetArrElem;
                 try
@@ -156,16 +156,16 @@ namespace CMS.Utils
                 {
                     iTargetArrElem = 0;
                 }
-                if (iExeVersionArrElem > iTargetArrElem)
+                if (iVersionArrElem > iTargetArrElem)
                 {
-                    bExeVersionNewerThanTarget = true;
+                    bNewerThanTarget = true;
                 }
-                else if (iTargetArrElem > iExeVersionArrElem) // target is newer
+                else if (iTargetArrElem > iVersionArrElem) // target is newer
                 {
                     break;
                 }
             }
-            return bExeVersionNewerThanTarget;
+            return bNewerThanTarget;
         }
 
         public bool
