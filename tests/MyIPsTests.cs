@@ -171,6 +171,26 @@ namespace BLMonitor.Tests
         }
 
         [Fact]
+        public void DNSBLList_InsertAndDeleteKeys_AddAndDeleteAServer()
+        {
+            string sDir = NewDataDir();
+            WriteConfig(sDir, "1bl-a.test", "1bl-b.test");
+            RunGui(() =>
+            {
+                frmMain Main = StartMainForm(sDir);
+                ListView lvwServers = Get<ListView>(Main, "lvwServers");
+                const int WM_KEYDOWN = 0x0100;
+
+                Call(lvwServers, "WndProc", Message.Create(lvwServers.Handle, WM_KEYDOWN, (IntPtr)Keys.Insert, IntPtr.Zero));
+                Assert.Equal("NEW-SERVER", lvwServers.Items[2].Text);
+                lvwServers.Items[0].Selected = true;
+                Call(lvwServers, "WndProc", Message.Create(lvwServers.Handle, WM_KEYDOWN, (IntPtr)Keys.Delete, IntPtr.Zero));
+                Assert.Equal(new[] { "bl-b.test", "NEW-SERVER" }, Main.m_ServerInfoCollection.Cast<ServerInfo>().Select(s => s.m_sServer));
+                Main.Dispose();
+            });
+        }
+
+        [Fact]
         public void DNSBLList_ADeleteOrARenameAlone_IsSavedOnExit()
         {
             // no server checked, so loading the list marks nothing changed

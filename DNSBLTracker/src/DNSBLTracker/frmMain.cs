@@ -1012,6 +1012,7 @@ namespace DNSBLTracker
 			this.lvwServers.Title = "";
 			this.lvwServers.View = System.Windows.Forms.View.Details;
 			this.lvwServers.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.lvwServers_KeyPress);
+			this.lvwServers.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lvwServers_KeyDown);
 			this.lvwServers.AfterLabelEdit += new System.Windows.Forms.LabelEditEventHandler(this.lvwServers_AfterLabelEdit);
 			this.lvwServers.BeforeLabelEdit += new System.Windows.Forms.LabelEditEventHandler(this.lvwServers_BeforeLabelEdit);
 			this.lvwServers.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.lvwServers_ItemCheck);
